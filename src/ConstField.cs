@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no values.
+/// </summary>
+public class ConstField : MonoBehaviour
+{
+}
