@@ -1,0 +1,176 @@
+// Stand-in for Unity's legacy UnityEngine.Animation: keeps its named clips and which one plays, with a
+// queue; nothing moves. A clip counts as playing for its length (scaled by speed) of game time, then
+// the next queued clip starts; a clip of length zero ends at once, a speed of zero never ends.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour, IEnumerable
+    {
+        private List<AnimationState> _states = new List<AnimationState>();
+        private List<string> _queue = new List<string>();
+        private string _playing;
+        private float _startTime;
+
+        public AnimationClip clip { get; set; }
+
+        public bool playAutomatically { get; set; } = true;
+
+        public AnimationState this[string name]
+        {
+            get { return _states.Find(s => s.name == name); }
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                Advance();
+                return _playing != null;
+            }
+        }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            _states.RemoveAll(s => s.name == newName);
+            _states.Add(new AnimationState(clip, newName));
+        }
+
+        public AnimationClip GetClip(string name)
+        {
+            return this[name]?.clip;
+        }
+
+        public int GetClipCount()
+        {
+            return _states.Count;
+        }
+
+        /// <summary>Plays the default clip.</summary>
+        public bool Play()
+        {
+            if (clip == null)
+            {
+                return false;
+            }
+            if (this[clip.name] == null)
+            {
+                AddClip(clip, clip.name);
+            }
+            return Play(clip.name);
+        }
+
+        public bool Play(string animation)
+        {
+            var state = this[animation];
+            if (state == null)
+            {
+                return false;
+            }
+            Stop();
+            Start(state, Time.time);
+            return true;
+        }
+
+        public AnimationState PlayQueued(string animation)
+        {
+            var state = this[animation];
+            if (state == null)
+            {
+                return null;
+            }
+            if (isPlaying)
+            {
+                _queue.Add(animation);
+            }
+            else
+            {
+                Play(animation);
+            }
+            return state;
+        }
+
+        public void CrossFade(string animation, float fadeLength = 0.3f)
+        {
+            Play(animation);
+        }
+
+        public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f)
+        {
+            return PlayQueued(animation);
+        }
+
+        public void Stop()
+        {
+            foreach (var s in _states)
+            {
+                s.enabled = false;
+                s.time = 0f;
+            }
+            _queue.Clear();
+            _playing = null;
+        }
+
+        public void Stop(string name)
+        {
+            var state = this[name];
+            if (state == null)
+            {
+                return;
+            }
+            state.enabled = false;
+            state.time = 0f;
+            if (_playing == name)
+            {
+                _playing = null;
+            }
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return _states.ToArray().GetEnumerator();
+        }
+
+        private void Start(AnimationState state, float startTime)
+        {
+            state.enabled = true;
+            state.time = 0f;
+            _playing = state.name;
+            _startTime = startTime;
+        }
+
+        private void Advance()
+        {
+            while (_playing != null)
+            {
+                var state = this[_playing];
+                if (state == null)
+                {
+                    _playing = null;
+                    return;
+                }
+                if (state.speed == 0f)
+                {
+                    return;
+                }
+                float end = _startTime + state.length / Mathf.Abs(state.speed);
+                if (Time.time < end)
+                {
+                    return;
+                }
+                state.enabled = false;
+                _playing = null;
+                while (_queue.Count > 0 && _playing == null)
+                {
+                    var next = this[_queue[0]];
+                    _queue.RemoveAt(0);
+                    if (next != null)
+                    {
+                        Start(next, end);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.AnimationEvent: the function a clip would call at a time; never fired.
+namespace UnityEngine
+{
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; } = "";
+
+        public string stringParameter { get; set; } = "";
+
+        public float time { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Unity's UnityEngine.AudioClip: a named sound asset with a length; holds no samples.
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        /// <summary>Seconds; zero unless a test or loader sets it.</summary>
+        public float length { get; internal set; }
+    }
+}

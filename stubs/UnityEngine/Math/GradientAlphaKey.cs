@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.GradientAlphaKey: real maths, no engine.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct GradientAlphaKey
+    {
+        public float alpha;
+        public float time;
+
+        public GradientAlphaKey(float alpha, float time)
+        {
+            this.alpha = alpha;
+            this.time = time;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for Unity's UnityEngine.GradientColorKey: real maths, no engine.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+
+        public GradientColorKey(Color col, float time)
+        {
+            color = col;
+            this.time = time;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity IAP's UnityEngine.Purchasing.IExtensionProvider: access to store-specific extensions.
+namespace UnityEngine.Purchasing
+{
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>();
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for Unity's UnityEngine.RaycastHit: where a ray hit which collider.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        internal RaycastHit(Vector3 point, float distance, Collider collider)
+        {
+            this.point = point;
+            this.distance = distance;
+            this.collider = collider;
+        }
+
+        public Vector3 point { get; set; }
+
+        public float distance { get; set; }
+
+        public Collider collider { get; private set; }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.RenderTexture: a texture of a given size; nothing renders into it.
+namespace UnityEngine
+{
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Unity's UnityEngine.Rendering.LightProbeUsage.
+namespace UnityEngine.Rendering
+{
+    public enum LightProbeUsage
+    {
+        Off = 0,
+        BlendProbes = 1
+    }
+}
