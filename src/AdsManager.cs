@@ -68,6 +68,14 @@ class AdsManager : ExtMonoBeh {
 		StartCoroutine(AsyncVideoReward());
 	}
 
+	/// <summary>
+	/// Whether a rewarded video is ready. Reads the field rather than Instance, so asking creates
+	/// nothing.
+	/// </summary>
+	public static bool IsVadLoaded {
+		get { return _instance != null && _instance._isVadLoaded; }
+	}
+
 	public static void ShowBanner() {
         // noop
         return;

@@ -168,6 +168,13 @@ class AE_BuyCrystalls : AnalyticEvent
         discount = GameEventsManager.Instance.GetEvent(GameEventType.Sale, what) != null;
     }
 
+    public AE_BuyCrystalls(bool isDiscount, int count)
+        : base("buy_crystals")
+    {
+        amount = count;
+        discount = isDiscount;
+    }
+
     public bool discount;
     public int amount;
 }
@@ -189,6 +196,17 @@ class AE_BuyHearts : AnalyticEvent
         amount = count;
         discount = false;
         type = "lim";
+    }
+
+    /// <summary>
+    /// kind is "lim", "unlim" or "video"; for "unlim" count is in minutes.
+    /// </summary>
+    public AE_BuyHearts(string kind, bool isDiscount, int count)
+        : base("buy_life")
+    {
+        amount = count;
+        discount = isDiscount;
+        type = kind;
     }
 
     public bool discount;
@@ -410,6 +428,8 @@ class AE_Match3Result : AnalyticEvent
     public int moves_in_task;
     public int moves_made;
     public int moves_added;
+    public bool video_mana;
+    public bool video_moves;
     public List<M3AnalyticTask> task = new List<M3AnalyticTask>();
     public List<M3AnalyticTask> did_task = new List<M3AnalyticTask>();
 }

@@ -85,7 +85,8 @@ class AnalyticStorage
 
     public static void Send()
     {
-        if (!IsEmpty())
+        // One line at a time: the next goes when the server has answered the last.
+        if (!IsEmpty() && !_waitResult)
         {
             _waitResult = true;
             new CmdAnalytics(_instance._pool[0]).DoIt();

@@ -294,6 +294,32 @@ internal static class AnalyticsManager
     }
 
     /// <summary>
+    /// Reports the player's A/B difficulty group.
+    /// </summary>
+    [System.Obsolete]
+    public static void SendAB_Difficulty()
+    {
+        Analytics.CustomEvent("AB_Difficulty", new Dictionary<string, object>
+        {
+            {"Difficulty", DataStorage.Player.AB_Difficulty},
+            {"Time", Helper.TimeStamp - DataStorage.Player.CreateTime},
+            {"PlayTime", DataStorage.Player.PlayTime},
+            {"Ver", 1}
+        });
+
+        if (!Application.isEditor && FB.IsInitialized)
+        {
+            FB.LogAppEvent("AB_Difficulty", null, new Dictionary<string, object>
+            {
+                {"Difficulty", DataStorage.Player.AB_Difficulty},
+                {"Time", Helper.TimeStamp - DataStorage.Player.CreateTime},
+                {"PlayTime", DataStorage.Player.PlayTime},
+                {"Ver", 1}
+            });
+        }
+    }
+
+    /// <summary>
     /// Records which resource was bought in the parts shop, by its readable id.
     /// </summary>
     public static void SendShopBuy(string itemId)

@@ -14,6 +14,13 @@ public class Page : ExtMonoBeh
 
 	ParticleSystem[] _emitters;
 
+	/// <summary>
+	/// The book raises these as it starts and stops the page's emitters: when the page has opened
+	/// and when it starts to turn away.
+	/// </summary>
+	public System.Action OnFinishOpen = () => { };
+	public System.Action OnStartClose = () => { };
+
 	protected override void OnAwake()
 	{
 		base.OnAwake();
@@ -105,6 +112,7 @@ public class Page : ExtMonoBeh
 
 	public void StartEmit()
 	{
+		OnFinishOpen();
 		if (_emitters == null)
 			return;
 
@@ -118,6 +126,7 @@ public class Page : ExtMonoBeh
 	/// </summary>
 	public void StopEmit()
 	{
+		OnStartClose();
 		for (int i = 0; i < _emitters.Length; i++)
 		{
 			if (_emitters[i].gameObject.activeSelf)

@@ -135,6 +135,10 @@ internal class BombCommonFunc : IDoDamageFunc, ISwapFunc
         return true;
     }
 
+    public void OnSwap(M3Field field, int cell, int pair) => DoSwap(field.Place(cell), field.Place(pair));
+
+    public bool CanSwap(M3Field field, int cell, int pair) => CanSwap(field.Place(cell), field.Place(pair));
+
     public int Count(
         M3Place place,
         M3Place to,

@@ -395,7 +395,7 @@ class ChestRewardOpenWnd : GuiScreen
 			Saver.DoSave();
 			GameData.Statistic.Send(true);
 
-			if (_isCurrent && DataStorage.Player.LastPageID != GameData.LevelId / 30)
+			if (_isCurrent && DataStorage.Player.LastBookPage != GameData.LevelId / 30)
 			{
 				MenuContext.OpenNextPage = true;
 			}

@@ -95,6 +95,19 @@ internal class DataLoader : ExtMonoBeh
 	private bool _showError;
 
 	/// <summary>
+	/// Параметры текущей страницы книги; null, пока их нет (тогда у каждого уровня один этап)
+	/// </summary>
+	public static PageParams CurPageParams;
+
+	/// <summary>
+	/// Ошибка последнего запроса банла, пустая строка если ее нет
+	/// </summary>
+	public string RequestError
+	{
+		get { return _request != null ? _request.error : string.Empty; }
+	}
+
+	/// <summary>
 	/// Ссылка на сингелтон
 	/// </summary>
 	public static DataLoader Instance

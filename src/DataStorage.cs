@@ -46,6 +46,21 @@ internal static class DataStorage
 	public static DbDaily Daily;
 
 	/// <summary>
+	/// База магического магазина
+	/// </summary>
+	public static DbMagicShop MagicShop;
+
+	/// <summary>
+	/// Уровни страницы разработки по категориям; null, если таблицы нет
+	/// </summary>
+	public static DevLevels DevLevels;
+
+	/// <summary>
+	/// База наград и шагов миссий для группы сложности игрока; null, если таблицы нет
+	/// </summary>
+	public static DbMissions Missions { get; private set; }
+
+	/// <summary>
 	/// Базы загружены
 	/// </summary>
 	public static bool IsLoaded { get; private set; }
@@ -144,6 +159,14 @@ internal static class DataStorage
 
 		yield return new WaitForSeconds(0.1f);
 
+		MagicShop = JsonUtility.FromJson<DbMagicShop>(ResStorage.GetText("Params/magic_shop"));
+		MagicShop.CheckSignature();
+
+		DevLevels = JsonUtility.FromJson<DevLevels>(ResStorage.GetText("Params/dev_levels"));
+		ReloadMissions();
+
+		yield return new WaitForSeconds(0.1f);
+
 		// Set last, so IsLoaded means every table above is in place.
 		IsLoaded = true;
 	}
@@ -203,6 +226,31 @@ internal static class DataStorage
 			}
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// Классовый представитель, чьи билеты (части) имеют этот id ресурса; null, если такого нет
+	/// </summary>
+	public static DbPers GetPersByTicket(int resId)
+	{
+		foreach (var pers in Personages.Values)
+		{
+			if (pers.PartId == resId || pers.Ability.Exists((x) => x.TicketId == resId))
+			{
+				return pers;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Перечитывает базу миссий: у каждой группы сложности (AB_Difficulty) своя таблица
+	/// Params/missions_N, без неё берётся общая Params/missions
+	/// </summary>
+	public static void ReloadMissions()
+	{
+		string text = ResStorage.GetText("Params/missions_" + Player.AB_Difficulty) ?? ResStorage.GetText("Params/missions");
+		Missions = JsonUtility.FromJson<DbMissions>(text);
 	}
 
 	/// <summary>

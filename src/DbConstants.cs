@@ -15,6 +15,16 @@ internal class DbConstants : DbSignature
     public int MoreMovesCount;
     public int ManaStarfall;
     public int ShopResetPrice;
+    public int ChestPrice;
+    public int ChestAdsRestoreTime;
+    public int HeartRestoreAdsTime;
+    public int InfHeartsTime;
+    /// <summary>
+    /// Time stamp when the development page opens.
+    /// </summary>
+    public long DevPageTimer;
+    public float MultDiamondComplete;
+    public float MultDiamondDevPage;
 
     public override void OnBadSignature()
     {

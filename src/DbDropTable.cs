@@ -23,7 +23,10 @@ internal class DbDropTable : DbViewable
     public int Crystals;
     public int Pers;
 
-    public DbResVal GenerateReward(string source)
+    /// <summary>
+    /// Without a source the reward is only rolled, not granted: the caller grants it later.
+    /// </summary>
+    public DbResVal GenerateReward(string source = null)
     {
         var parts = new int[LoaderContext.AvailableParts.Count];
         var summ = 0;
@@ -47,7 +50,8 @@ internal class DbDropTable : DbViewable
             if (xx > randomize)
             {
                 var reward = new DbResVal(LoaderContext.AvailableParts[i], 1);
-                DataStorage.Player.GainReward(reward, source);
+                if (source != null)
+                    DataStorage.Player.GainReward(reward, source);
                 return reward;
             }
         }

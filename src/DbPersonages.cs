@@ -13,6 +13,14 @@ internal class DbAbility
     public string Desc;
     public int PartPrice;
     public int CrystalPrice;
+    /// <summary>
+    /// Upgrading to the next level costs TicketPrice of resource TicketId and CoinPrice coins; a
+    /// TicketPrice of 0 marks the last level.
+    /// </summary>
+    public int TicketId;
+    public int TicketPrice;
+    public int CoinPrice;
+    public int Power;
 }
 
 [Serializable]
@@ -27,6 +35,10 @@ internal class DbPers
     public int PartId;
     public int Order;
     public string Sku;
+    /// <summary>
+    /// Chip type (M3ChipType, Red is 3) that fills this helper's mana.
+    /// </summary>
+    public int ManaChip;
     public List<DbAbility> Ability;
 }
 

@@ -39,6 +39,25 @@ class DbPlayer : DbSignature
 	public DateTime LastDaily { get; private set; }
 	public bool UseLowContent;
 
+	public long ChestAdsTimer = 0;
+	public long HeartAdsTimer = 0;
+	public int AB_Difficulty = 0;
+	public int RepeatBonus = 0;
+	/// <summary>
+	/// Fraction of a crystal left over from multiplied rewards, added to the next one.
+	/// </summary>
+	public float DiamondTail = 0;
+	public int DevCategory = 0;
+	public int DevLevelId = 0;
+	public int DevLevelStage = 0;
+	public List<ShopItemsCount> ShopItems = new List<ShopItemsCount> ();
+	public List<PersLevel> ShowedAbilities = new List<PersLevel> ();
+
+	/// <summary>
+	/// Not serialised with the rest: Player saves it into its own part through Save/Load.
+	/// </summary>
+	public PlayerProgress Progress = new PlayerProgress ();
+
 
 	/// <summary>
 	/// A failed signature check discards the loaded data and starts a fresh profile.
@@ -95,6 +114,18 @@ class DbPlayer : DbSignature
 		LastBookPage = 0;
 
 		EventSignatures.Clear ();
+
+		ChestAdsTimer =
+		HeartAdsTimer = 0;
+		RepeatBonus = 0;
+		DiamondTail = 0;
+		DevCategory =
+		DevLevelId =
+		DevLevelStage = 0;
+		ShopItems.Clear ();
+		ShowedAbilities.Clear ();
+		Progress = new PlayerProgress ();
+		Progress.LevelId = 1;
 		new AE_Install ().Send ();
 	}
 
@@ -134,7 +165,7 @@ class DbPlayer : DbSignature
 	/// and is not reported to analytics. A null or empty source skips the log line and the
 	/// analytics event.
 	/// </summary>
-	public void GainReward (DbResVal reward, string source)
+	public void GainReward (DbResVal reward, string source = null)
 	{
 		if (!LoaderContext.IsPublishBuild && !string.IsNullOrEmpty (source)) {
 			Helper.Log (DataStorage.Resources [reward.Id].ReadableId + ":"+ reward.Count);
@@ -157,6 +188,15 @@ class DbPlayer : DbSignature
 	}
 
 	/// <summary>
+	/// A first-clear reward makes its resource available to the player: it clears Locked. The
+	/// count itself is granted by GainReward.
+	/// </summary>
+	public void GainRewardFirst (DbResVal reward)
+	{
+		GetRes (reward.Id).Locked = false;
+	}
+
+	/// <summary>
 	/// Resolves the readable id to its numeric key. An unknown id returns false and charges
 	/// nothing.
 	/// </summary>
@@ -175,7 +215,7 @@ class DbPlayer : DbSignature
 	/// Deducts only from an entry that holds at least count. Otherwise nothing changes and the call
 	/// returns false, so a balance never goes negative here.
 	/// </summary>
-	public bool PayRes (int resId, int count, string source)
+	public bool PayRes (int resId, int count, string source = null)
 	{
 	
 		if (count == 0)
@@ -191,6 +231,16 @@ class DbPlayer : DbSignature
 		}
 		return false;
 
+	}
+
+	public bool PayRes (ResId resId, int count, string source)
+	{
+		return PayRes ((int)resId, count, source);
+	}
+
+	public bool HaveRes (ResId resId, int count)
+	{
+		return GetRes ((int)resId).Count >= count;
 	}
 
 	public int Crystals {
@@ -218,6 +268,11 @@ class DbPlayer : DbSignature
 		}
 		Resources.Add (new DbResVal (id, 0));
 		return GetRes (id);
+	}
+
+	public DbResVal GetRes (ResId id)
+	{
+		return GetRes ((int)id);
 	}
 
 
@@ -338,6 +393,65 @@ class DbPlayer : DbSignature
 		Personages.Add (pers);
 		StoredMana.Add (0);
 		new AE_GainPers (DataStorage.Personages [persId]).Send ();
+	}
+
+	/// <summary>
+	/// Makes an owned personage the current helper; one the player lacks is ignored.
+	/// </summary>
+	public void TakePers (DbPers pers)
+	{
+		for (int i = 0; i < Personages.Count; i++) {
+			if (Personages [i].PersId == pers.Id) {
+				CurPers = i;
+				new AE_ChooseHelper (pers).Send ();
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Marks are kept per personage and level, so a new level's ability counts as not shown yet.
+	/// </summary>
+	public bool IsPersAbilityShowed (DbPers pers)
+	{
+		int level = GetPersLevel (pers);
+		return ShowedAbilities.Exists (x => x.PersId == pers.Id && x.Level == level);
+	}
+
+	public void MarkPersAbilityShowed (DbPers pers)
+	{
+		if (IsPersAbilityShowed (pers))
+			return;
+		var mark = new PersLevel ();
+		mark.PersId = pers.Id;
+		mark.Level = GetPersLevel (pers);
+		ShowedAbilities.Add (mark);
+	}
+
+	/// <summary>
+	/// How many of a magic shop item the player has bought, by the item's readable id.
+	/// </summary>
+	public int GetShopItemCount (string itemId)
+	{
+		for (int i = 0; i < ShopItems.Count; i++) {
+			if (ShopItems [i].ItemId == itemId)
+				return ShopItems [i].Count;
+		}
+		return 0;
+	}
+
+	public void IncShopItemCount (string itemId)
+	{
+		for (int i = 0; i < ShopItems.Count; i++) {
+			if (ShopItems [i].ItemId == itemId) {
+				ShopItems [i].Count++;
+				return;
+			}
+		}
+		var item = new ShopItemsCount ();
+		item.ItemId = itemId;
+		item.Count = 1;
+		ShopItems.Add (item);
 	}
 
 	public void UpdateLastDaily ()

@@ -19,6 +19,16 @@ class DbResource : DbViewable
 	public string ReadableId;
 	public int Value;
 	public int CrystalPrice;
+	/// <summary>
+	/// A disabled resource is left out of chest rewards.
+	/// </summary>
+	public bool Disable;
+	/// <summary>
+	/// Shop packs of this resource: pack i holds PackSize[i] for PackPrice[i] crystals.
+	/// </summary>
+	public int[] PackSize;
+	public int[] PackPrice;
+	public string[] PackName;
 }
 
 [Serializable]

@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// last comes after the twelve products, so its value, 12, equals the product count. New products
+/// last comes after the fourteen products, so its value, 14, equals the product count. New products
 /// belong before it.
 /// </summary>
 internal enum Inapps
 {
     v2crystal0,  v2crystal1,  v2crystal2,  v2crystal3,   v2crystal4,   v2crystal5,
-    unlim_hearts0,  unlim_hearts1, mana0, mana1, mana2, astrologer, last 
+    unlim_hearts0,  unlim_hearts1, mana0, mana1, mana2, astrologer, chest_auction, cup_of_coffee, last 
 }
 
 internal enum DopTutors
@@ -62,6 +62,15 @@ internal enum M3ChipType
     BigChipPiece,
     Combo,
     Bottle,
+    BigChip1,
+    Bullet,
+    Colored,
+    CurseSide,
+    Garland,
+    Gnome,
+    Mud,
+    RoadChar,
+    SideNeighbour,
     Last
 }
 
@@ -82,6 +91,10 @@ internal enum M3ChipBonus
     TimerBomb,
     Web,
     Cursed,
+    BonusCube,
+    PickAxe,
+    ForesterHorBomb,
+    MatterRoot,
     Last
 }
 
@@ -140,6 +153,8 @@ internal enum M3TaskType
     ColorBoxRandom,
     Combo,
     Bottle,
+    ColorRoots,
+    MudCrystal,
     Last
 }
 
@@ -169,6 +184,9 @@ internal enum M3CellType
     SpecialEmmiter,
     ShelfVert,
     ShelfHor,
+    Cover,
+    Matter,
+    Road,
     Last
 }
 
@@ -244,8 +262,10 @@ internal enum M3FieldFx
     Regenerate,
     AstrologerStarfall,
 
-	ComboTask
+	ComboTask,
 
+    Cling,
+    Jelly
 }
 
 internal enum TilesMapSchema
@@ -256,7 +276,8 @@ internal enum TilesMapSchema
 
 internal enum TutorEvent
 {
-    Match3Reward
+    Match3Reward,
+    OnVictory
 }
 
 /// <summary>
@@ -319,4 +340,4 @@ internal enum TextTimerType
     Readable
 }
 
-internal enum StartupPos { Default, Begin, End }
+internal enum StartupPos { Default, Begin, End, Current }

@@ -1,8 +1,7 @@
 /// <summary>
-/// Event types of the match-3 items. Nothing listens to TotemActivity yet; 4 is a type no other
-/// event uses.
+/// A totem's activity is the GameEvent.TotemSpawn type, which PersView counts.
 /// </summary>
-public enum EventId
+internal enum EventId
 {
-    TotemActivity = 4
+    TotemActivity = GameEvent.TotemSpawn
 }

@@ -1,9 +1,9 @@
 /// <summary>
-/// Game event types. Both names are type 1, the type GameContext and M3EditorContext listen to;
-/// they tell the hidden camera's "start" and "collect" apart by the event data.
+/// Both names are GameEvent.Hidden, the type that GameContext and M3EditorContext listen to; they
+/// tell the hidden camera's "start" and "collect" apart by the event data.
 /// </summary>
-public enum EventType
+internal enum EventType
 {
-    Event = 1,
-    HiddenCamera = 1
+    Event = GameEvent.Hidden,
+    HiddenCamera = GameEvent.Hidden
 }

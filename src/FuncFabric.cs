@@ -52,12 +52,12 @@ internal static class FuncFabric
         NeighbourChip.Add((int) M3ChipType.SideNeighbour, new SideNeighbourFunc());
         // Each entry gets its own instance, so the neighbour and collect tables do not share state
         // for the same chip.
-        NeighbourChip.Add((int) M3ChipType.BoxGrower1, new BoxGrowerFunc());
-        NeighbourChip.Add((int) M3ChipType.BoxGrader1, new BoxGrowerFunc() );
-        NeighbourChip.Add((int) M3ChipType.BoxGrader2, new BoxGrowerFunc());
-        NeighbourChip.Add((int) M3ChipType.BoxGrader3, new BoxGrowerFunc());
-        NeighbourChip.Add((int) M3ChipType.BoxGrader4, new BoxGrowerFunc());
-        NeighbourChip.Add((int) M3ChipType.BoxGrowerS, new BoxGrowerFunc());
+        NeighbourChip.Add((int) M3ChipType.GrowerRed, new BoxGrowerFunc());
+        NeighbourChip.Add((int) M3ChipType.GrowerYellow, new BoxGrowerFunc() );
+        NeighbourChip.Add((int) M3ChipType.GrowerBlue, new BoxGrowerFunc());
+        NeighbourChip.Add((int) M3ChipType.GrowerPurple, new BoxGrowerFunc());
+        NeighbourChip.Add((int) M3ChipType.GrowerGreen, new BoxGrowerFunc());
+        NeighbourChip.Add((int) M3ChipType.GrowerWhite, new BoxGrowerFunc());
         // RootCollectFunc looks up the Roots task field function, so that entry must be registered
         // below before any neighbour callback runs.
         NeighbourChip.Add((int) M3ChipType.Roots, new RootCollectFunc());
@@ -73,12 +73,12 @@ internal static class FuncFabric
         SwapChip.Add((int) M3ChipType.ColorBomb, new ColorBombFunc());
 
         // chip 2 last line functions
-        LastLineChip.Add((int) M3ChipType.Thing1, new ThingFunc());
-        LastLineChip.Add((int) M3ChipType.Thing2, new ThingFunc());
+        LastLineChip.Add((int) M3ChipType.Item1, new ThingFunc());
+        LastLineChip.Add((int) M3ChipType.Item2, new ThingFunc());
 
         // chip 2 on spawn functions
-        SpawnChip.Add((int) M3ChipType.Thing1, new ThingFunc());
-        SpawnChip.Add((int) M3ChipType.Thing2, new ThingFunc());
+        SpawnChip.Add((int) M3ChipType.Item1, new ThingFunc());
+        SpawnChip.Add((int) M3ChipType.Item2, new ThingFunc());
         SpawnChip.Add((int) M3ChipType.SandClock, new SandClockFunc());
         SpawnChip.Add((int) M3ChipType.BigChip1, new BigChipSpawn());
 
@@ -91,20 +91,20 @@ internal static class FuncFabric
 
         // bonus 2on collect functions
         CollectBonus.Add((int) M3ChipBonus.BonusCube, new BonusCollectFunc());
-        CollectBonus.Add((int)M3ChipBonus.CrossBomb, new AreaBombFunc());
-        CollectBonus.Add((int)M3ChipBonus.HorLineBomb, new HorBombFunc());
-        CollectBonus.Add((int)M3ChipBonus.VertLineBomb, new VertBombFunc());
+        CollectBonus.Add((int)M3ChipBonus.AreaBomb, new AreaBombFunc());
+        CollectBonus.Add((int)M3ChipBonus.HorBomb, new HorBombFunc());
+        CollectBonus.Add((int)M3ChipBonus.VertBomb, new VertBombFunc());
         CollectBonus.Add((int)M3ChipBonus.TrolFire, new TrolFireCollectFunc());
         CollectBonus.Add((int) M3ChipBonus.PickAxe, new BonusCollectFunc());
-        CollectBonus.Add((int) M3ChipBonus.CursedBonus, new CursedFunc());
+        CollectBonus.Add((int) M3ChipBonus.Cursed, new CursedFunc());
 
         // chip 2 on collect functions
-        CollectChip.Add((int) M3ChipType.BoxGrower1, new BoxGrowerFunc());
-        CollectChip.Add((int) M3ChipType.BoxGrader1, new BoxGrowerFunc());
-        CollectChip.Add((int) M3ChipType.BoxGrader2, new BoxGrowerFunc());
-        CollectChip.Add((int) M3ChipType.BoxGrader3, new BoxGrowerFunc());
-        CollectChip.Add((int) M3ChipType.BoxGrader4, new BoxGrowerFunc());
-        CollectChip.Add((int) M3ChipType.BoxGrowerS, new BoxGrowerFunc());
+        CollectChip.Add((int) M3ChipType.GrowerRed, new BoxGrowerFunc());
+        CollectChip.Add((int) M3ChipType.GrowerYellow, new BoxGrowerFunc());
+        CollectChip.Add((int) M3ChipType.GrowerBlue, new BoxGrowerFunc());
+        CollectChip.Add((int) M3ChipType.GrowerPurple, new BoxGrowerFunc());
+        CollectChip.Add((int) M3ChipType.GrowerGreen, new BoxGrowerFunc());
+        CollectChip.Add((int) M3ChipType.GrowerWhite, new BoxGrowerFunc());
         CollectChip.Add((int) M3ChipType.GrowFlower, new GrowFlowerFunc());
         CollectChip.Add((int) M3ChipType.Totem, new TotemFunc());
         CollectChip.Add((int) M3ChipType.SandClock, new SandClockFunc());
@@ -124,7 +124,7 @@ internal static class FuncFabric
         FieldChip.Add((int) M3ChipType.Frog, new FrogFunc());
         // A separate TotemFunc instance from the neighbour and collect ones.
         FieldChip.Add((int) M3ChipType.Totem, new TotemFunc());
-        FieldChip.Add((int) M3ChipType.Timer, new BottleFunc());
+        FieldChip.Add((int) M3ChipType.Bottle, new BottleFunc());
 
         // cell 2 field
         FieldCell.Add((int) M3CellType.Water, new WaterFunc());

@@ -18,6 +18,35 @@ static class GameData
 
     public static AE_Match3Result Statistic = null;
 
+    /// <summary>
+    /// Set while the player plays the develop-glory event levels, which reward by their own rules.
+    /// </summary>
+    public static bool InDevelopGlory = false;
+
+    public static DbPers Pers
+    {
+        get { return DataStorage.Player.CurrentPersParams; }
+    }
+
+    /// <summary>
+    /// The personage's ability at its current level.
+    /// </summary>
+    public static DbAbility Ability
+    {
+        get { return Pers.Ability[Mathf.Clamp(DataStorage.Player.CurrentPersLevel - 1, 0, Pers.Ability.Count - 1)]; }
+    }
+
+    public static bool IsComplete
+    {
+        get
+        {
+            for (int i = 0; i < Level.Tasks.Length; i++)
+                if (Level.Tasks[i].IsValid && !Level.Tasks[i].IsComplete)
+                    return false;
+            return true;
+        }
+    }
+
     public static void SetupGame(M3Level level, int iteration, int levelId)
     {
         _baseLevel = level;

@@ -366,6 +366,7 @@ class GameWnd : GuiScreen
 	}
 
 	public bool IsPause { get { return _movesEnded.Visible || _lose.Visible || _pause.Visible || _missClick.Visible; } }
+	public bool IsWin { get { return _isWin; } }
 
 	public void Restart()
 	{

@@ -51,7 +51,7 @@ internal class GarlandFieldFunc : IFieldFunc
             for (var j = 0; j < _garlands[i].Places.Count; ++j)
             {
                 // The cast assumes every chain place still holds a garland view.
-                if (!((M3GarlandView)_garlands[i].Places[j].Chip).IsLighting)
+                if (!((M3GarlandView)GameWnd.Field.Place(_garlands[i].Places[j].Idx).Chip).IsLighting)
                 {
                     isLighting = false;
                     break;
@@ -62,7 +62,7 @@ internal class GarlandFieldFunc : IFieldFunc
             {
                 for (var j = 0; j < _garlands[i].Places.Count; ++j)
                 {
-                    ((M3GarlandView)_garlands[i].Places[j].Chip).DoDestroyChain(_garlands[i].Places[j], destroyDelay * j, 0.0f);
+                    ((M3GarlandView)GameWnd.Field.Place(_garlands[i].Places[j].Idx).Chip).DoDestroyChain(_garlands[i].Places[j], destroyDelay * j, 0.0f);
                 }
 
                 _garlands.RemoveAt(i);

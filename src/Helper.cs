@@ -239,7 +239,7 @@ internal static class Helper
     /// Materials from asset bundles can arrive with shaders that don't render here; each one is
     /// swapped for the local shader of the same name.
     /// </summary>
-    public static void HackBundleMaterials(GameObject go)
+    public static void HackBundleMaterials(this GameObject go)
     {
         foreach (var r in go.GetComponentsInChildren<Renderer>(true))
         {

@@ -10,6 +10,26 @@ internal interface INeighbourFunc
             M3TaskType task, List<int> valid); 
 }
 
+/// <summary>
+/// A piece with its own reaction to damage: DoPreDamage runs before the hit, DoAfterDamage after.
+/// </summary>
+internal interface IDoDamageFunc
+{
+    bool NeedDoChipDamage { get; }
+    void DoPreDamage(M3Place place, float delay);
+    void DoAfterDamage(M3Place place, float delay);
+}
+
+internal interface IComboFunc
+{
+    void OnCombo(M3Place place, M3Combo combo);
+}
+
+internal interface IOnTurnFunc
+{
+    void OnTurn(M3Place place);
+}
+
 internal interface IAbilityFunc
 {
     void Apply(M3Field field, M3Place[] places, int cell);

@@ -28,6 +28,8 @@ internal class IronBugFunc : IDoDamageFunc, INeighbourFunc, IOnTurnFunc
     {
     }
 
+    public void OnNeighbour(M3Field field, int cell, int neighbour) => OnNeighbourCollect(field.Place(cell), field.Place(neighbour), 0f);
+
     public int Count(
         M3Field field,
         int cell,

@@ -151,6 +151,7 @@ internal class M3ChipView : M3BaseView
     /// </summary>
     public virtual void Setup(M3PlaceView place, M3Chip chip)
     {
+        ChipData = chip;
         _isDestroy = false;
 
         IsEmpty = false;
@@ -204,6 +205,73 @@ internal class M3ChipView : M3BaseView
     /// Always null; this view does not hold the model chip.
     /// </summary>
     public M3Chip Chip { get { return null; } }
+
+    /// <summary>
+    /// The model chip given to Setup.
+    /// </summary>
+    public M3Chip ChipData { get; private set; }
+
+    public bool IsImmortal { get { return !CanBeDestroy; } }
+
+    public bool SkipNextTurn { get; set; }
+
+    public bool HaveSwapFunc { get { return ChipData != null && ChipData.HaveSwapFunc; } }
+
+    /// <summary>
+    /// Multiplier of the swap move speed.
+    /// </summary>
+    public virtual float SwapSpeed { get { return 1f; } }
+
+    /// <summary>
+    /// A hit: the model chip takes it at once and queues the collect the view plays after delay.
+    /// </summary>
+    public virtual void DoDamage(M3Place place, float delay, float waitingForComplete = 0f)
+    {
+        ChipData.DoDamage(place, delay, waitingForComplete);
+    }
+
+    public void DoCollect(M3Place place, float delay, float waitingForComplete)
+    {
+        place.DoCollect(place.Field);
+        OnCollectCmd(delay, waitingForComplete, place.Idx);
+    }
+
+    /// <summary>
+    /// Runs the model chip's swap function for this chip moved into place from the other one.
+    /// </summary>
+    public void DoSwap(M3PlaceView place, M3PlaceView from)
+    {
+        ChipData.OnSwap(GameWnd.Field.Field, place.Idx, from.Idx);
+    }
+
+    public virtual void OnDrop() { }
+
+    public virtual void OnSwap() { }
+
+    public void ShowDrop()
+    {
+        if (CurStage != null)
+        {
+            CurStage.ShowDrop(M3Const.DropAnimTime);
+        }
+        if (_bonusView != null && _bonusView.CurStage != null)
+        {
+            _bonusView.CurStage.ShowDrop(M3Const.DropAnimTime);
+        }
+    }
+
+    /// <summary>
+    /// A blast on place breaks the shelves on its four edges: they leave the level's masks at once
+    /// and the view drops them after delay.
+    /// </summary>
+    public static void DamageShelfs(M3Place place, float delay)
+    {
+        var level = place.Field.Level;
+        int x = place.Idx % M3Field.Width, y = place.Idx / M3Field.Width;
+        level.ShelfsVert[y] &= ~(3 << x);
+        level.ShelfsHor[x] &= ~(3 << y);
+        new TweenWait(delay, () => GameWnd.Field.UpdateShelfs()).DoAlive();
+    }
 
     public bool CanMove
     {
@@ -445,7 +513,7 @@ internal class M3ChipView : M3BaseView
     {
         foreach (var cellIdx in _moveCells)
         {
-            if (field.Place(cellIdx).Cell.Type != M3CellType.None)
+            if (field.Place(cellIdx).Cell.Type != M3CellType.Space)
             {
                 return false;
             }
@@ -544,7 +612,7 @@ internal class M3ChipView : M3BaseView
                             {
                                 _bonusView.CurStage.ShowDrop(M3Const.DropAnimTime);
                             }
-                            field.PlaySound(_dropHeight > 2 ? M3SndEvent.DropChipHi : M3SndEvent.DropChipLo, 2);
+                            field.PlaySound(_dropHeight > 2 ? M3SndEvent.DropLong : M3SndEvent.DropShort, 2);
                             _dropHeight = 0;
                         }
                     }
@@ -616,7 +684,7 @@ internal class M3ChipView : M3BaseView
         return anim;
     }
 
-    public void Annihilate(float delay, bool autoHide = false)
+    public void Annihilate(float delay = 0f, bool autoHide = false)
     {
         if (delay > 0)
         {

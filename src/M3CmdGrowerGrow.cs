@@ -13,7 +13,7 @@ class M3CmdGrowerGrow : M3Cmd
     private readonly List<int> _uid = new List<int>();
     private readonly List<int> _params1 = new List<int>();
 
-    public void Setup(M3CmdItem growerCell, List<M3CmdItem> targets, M3ChipType type, M3ChipBonus bonus, bool anihilateGrower)
+    public void Setup(M3CmdItem growerCell, List<M3CmdItem> targets, M3ChipType type, M3ChipBonus bonus = M3ChipBonus.None, bool anihilateGrower = false)
     {
         _growerCell = growerCell;
         _targetCells = targets;

@@ -46,6 +46,11 @@ class M3CmdQueue
         return cmd;
     }
 
+    public static T Push<T>() where T : M3Cmd, new()
+    {
+        return Push(new T());
+    }
+
     public static void Process(M3FieldView field, M3PlaceView[] places, float dt)
     {
         if (Instance._queue.Count == 0)

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 internal class M3EditorLevelItem : ExtMonoBeh {
     public UnityAction<int> OnLoad = delegate { };
+    public UnityAction<M3EditorLevelItem> OnLoadItem = delegate { };
 
     private Text _name;
     private Image _select;
@@ -16,6 +17,7 @@ internal class M3EditorLevelItem : ExtMonoBeh {
     private void OnClick() {
         // Item names are 1-based level numbers; the callback receives the 0-based index.
         OnLoad(Helper.Parse(_name.text)-1);
+        OnLoadItem(this);
     }
 
     public void SetName(string n) {

@@ -69,6 +69,7 @@ internal class M3Field : ISumHealthGetter {
       // The name reads "[x;y]" for debugging. For example, index 10 becomes "[2;1]".
       _state[i].Name = "[" + i % Width + ";" + i / Width + "]";
       _state[i].Idx = i;
+      _state[i].Field = this;
     }
     for (var i = 0; i < _dummy.Neighbours.Length; i++) {
       _dummy.Neighbours[i] = _dummy;
@@ -611,7 +612,7 @@ internal class M3Field : ISumHealthGetter {
         var idx = i + j * Width;
         var p = _state[idx];
 
-        if (p.Cell.Type == M3CellType.None) {
+        if (p.Cell.Type == M3CellType.Space) {
           continue;
         }
 
@@ -777,6 +778,10 @@ internal class M3Field : ISumHealthGetter {
     }
     return _dummy;
   }
+
+  public M3Level Level { get { return _level; } }
+
+  public M3Place[] State { get { return _state; } }
 
   public M3Chip Chip(int idx) {
     return _state[idx].Chip;
@@ -989,7 +994,7 @@ internal class M3Field : ISumHealthGetter {
   /// Callbacks are queued and run on the next DoUpdate. When chip is null, cell is used as the
   /// target.
   /// </summary>
-  public void AddWaiter(UnityAction<M3Field, M3Place[], int> callback, M3Chip chip, int cell = -1) {
+  public void AddWaiter(UnityAction<M3Field, M3Place[], int> callback, M3Chip chip = null, int cell = -1) {
     var w = new M3Waiter();
     w.Target = chip;
     w.TargetCell = cell;

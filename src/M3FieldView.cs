@@ -20,6 +20,10 @@ internal class M3FieldView : ExtMonoBeh, ISumHealthGetter
     [SerializeField] private float _showTipsTimer = 7.5f;
     [Space(5f), SerializeField] private M3FieldFxData[] _fxes = new M3FieldFxData[0];
     [SerializeField] private M3FieldSoundData[] _sounds = new M3FieldSoundData[0];
+    /// <summary>
+    /// One road mesh per road of the level, in the order RoadFunc builds its roads.
+    /// </summary>
+    [SerializeField] private List<M3RoadGenerator> _roads = new List<M3RoadGenerator>();
 
     private readonly M3PlaceView _dummy = new M3PlaceView();
     private readonly M3PlaceView _dummy2 = new M3PlaceView();
@@ -1284,6 +1288,71 @@ internal class M3FieldView : ExtMonoBeh, ISumHealthGetter
     }
 
     /// <summary>
+    /// Rewrites the chip at place as chip through the upgrade command: the model changes at once,
+    /// the view when the command plays.
+    /// </summary>
+    public void DoUpgradeChip(M3Place place, M3Chip chip)
+    {
+        place.Chip.BonusHealth = chip.BonusHealth;
+        place.Chip.Param1 = chip.Param1;
+        place.Chip.CurParam1 = chip.CurParam1;
+        var cmd = M3CmdQueue.Push(new M3CmdUpgrade());
+        cmd.Setup(place.Item, chip.Type, chip.Bonus, chip.Health, chip.Param1, false, false);
+        cmd.Process(_field);
+    }
+
+    /// <summary>
+    /// Spreads from one place to another. A cell type other than Space turns the target cell into a
+    /// copy of the source cell, in the model and the view at once; a chip type other than None is
+    /// copied through the reproduct command.
+    /// </summary>
+    public void DoReproduct(M3Place from, M3Place to, M3ChipType type, M3ChipBonus bonus, M3CellType cell)
+    {
+        if (cell != M3CellType.Space)
+        {
+            to.Cell.Type = cell;
+            to.Cell.Health = from.Cell.Health;
+            to.Cell.OnSpawn();
+            _state[to.Idx].Cell.Visible = false;
+            var cellView = Match3Storage.Instance.GetCell(_cellsRoot, to.Cell);
+            cellView.Size = new UnityEngine.Vector2(_cellSize, _cellSize);
+            cellView.Pos = GetCellPos(to.Idx);
+            cellView.Setup(to.Cell, _level.Hidden[to.Idx]);
+            _state[to.Idx].Cell = cellView;
+        }
+        if (type != M3ChipType.None)
+        {
+            var cmd = M3CmdQueue.Push(new M3CmdReproduct());
+            cmd.Setup(from.Item, to.Item, type, bonus, from.Chip.Param1);
+            cmd.Process(_field);
+        }
+    }
+
+    /// <summary>
+    /// The road lost its first cell: its mesh drops that cell too.
+    /// </summary>
+    public void DecreaseRoad(int road)
+    {
+        _roads[road].Decrease();
+    }
+
+    /// <summary>
+    /// Lays the frame tiles around cells and chips again, as after setup, e.g. once a screen drawn
+    /// over the board is closed.
+    /// </summary>
+    public void UpdateFrame()
+    {
+        for (int i = 0; i < M3Field.Size; ++i)
+        {
+            _state[i].Cell.AfterSetupJob(this, i, false, _hiddensRoot);
+            if (_state[i].Chip != null)
+            {
+                _state[i].Chip.AfterSetupJob(this, i, false, _hiddensRoot);
+            }
+        }
+    }
+
+    /// <summary>
     /// Steps the chip down until its health is exactly 1.
     /// </summary>
     public void DowngradeChipHealth(int cell)
@@ -1397,7 +1466,7 @@ internal class M3FieldView : ExtMonoBeh, ISumHealthGetter
                 }
             }
         }
-        else if (tips.Bonus != M3GetBonus.None)
+        else if (tips.Bonus != M3ChipBonus.None)
         {
             ShowTips(tips.From);
             ShowTips(tips.To);
@@ -1469,7 +1538,7 @@ internal class M3FieldView : ExtMonoBeh, ISumHealthGetter
     /// is reported as Simple. Every task sees each collect, and the task-complete sound plays once
     /// per task that reports completion.
     /// </summary>
-    public void OnChipCollectComplete(int cell, M3ChipType type, M3ChipBonus bonus, int chipParam, int scores)
+    public void OnChipCollectComplete(int cell, M3ChipType type, M3ChipBonus bonus, int chipParam, int scores = 0)
     {
         if (type != M3ChipType.None)
         {

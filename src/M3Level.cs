@@ -42,6 +42,26 @@ class M3Level : ISumHealthGetter
     public int[] ShelfsVert;
     public int[] ShelfsHor;
 
+    /// <summary>
+    /// Chapter id from 1 and level id from 1 over all chapters, as the missions table numbers them;
+    /// Stage 0 is the base stage of the level.
+    /// </summary>
+    public int Chapter;
+    public int Level;
+    public int Stage;
+    /// <summary>
+    /// Version of the level's content, reported with analytics; Ver is the file format.
+    /// </summary>
+    public int CurrentVersion;
+    /// <summary>
+    /// Editor note; the buffer panel names a slot by it.
+    /// </summary>
+    public string Tips;
+    /// <summary>
+    /// Goals of the zones on the board, checked like Tasks.
+    /// </summary>
+    public M3Task[] ZoneTasks = new M3Task[0];
+
     public M3Level()
     {
         // All per-cell arrays have M3Field.Size entries and share the same index.
@@ -150,7 +170,19 @@ class M3Level : ISumHealthGetter
         M3Level lvl = JsonUtility.FromJson<M3Level>(ResStorage.GetText(path + level));
         DoLoad(lvl);
         lvl.IsChallenge = false;
+        lvl.Chapter = chapter + 1;
+        lvl.Level = chapter * 30 + level + 1;
 
+        return lvl;
+    }
+
+    /// <summary>
+    /// One of the editor's scratch slots, kept beside the chapters.
+    /// </summary>
+    public static M3Level LoadBuffer(int idx)
+    {
+        M3Level lvl = JsonUtility.FromJson<M3Level>(ResStorage.GetText("levels/buffer/" + idx));
+        DoLoad(lvl);
         return lvl;
     }
 

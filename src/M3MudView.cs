@@ -30,7 +30,7 @@ internal class M3MudView : M3SpecialSpawnChipView
         }
     }
 
-    public override void Setup(M3Place place, M3Chip chip)
+    public override void Setup(M3PlaceView place, M3Chip chip)
     {
         base.Setup(place, chip);
 

@@ -7,6 +7,22 @@ class M3Place
     public string Name;
     public M3Chip Chip;
     public M3Cell Cell;
+    public M3Field Field;
+
+    public M3Chip ChipData { get { return Chip; } }
+    public M3Cell CellData { get { return Cell; } }
+
+    /// <summary>
+    /// True when the chip here has settled: nothing below it is empty for it to fall into.
+    /// </summary>
+    public bool IsStay
+    {
+        get
+        {
+            var down = MoveNeighbours[M3Field.DirS];
+            return Chip.IsEmpty || !Chip.CanDrop || down.Idx < 0 || !down.Chip.IsEmpty;
+        }
+    }
 
     public int Idx;
 

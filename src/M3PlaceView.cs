@@ -30,7 +30,7 @@ class M3PlaceView
         return idx % 2 == 0;
     }
 
-    public void OnCollectCmd(M3FieldView field, float delay, float waiting)
+    public void OnCollectCmd(M3FieldView field, float delay, float waiting = 0f)
     {
         if(Chip != null)
         {

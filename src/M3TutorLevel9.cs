@@ -15,8 +15,8 @@ internal class M3TutorLevel9 : IMatch3Tutor
         // The full field size is passed as the valid touch area, so no cell is restricted.
         field.SetValidTouch(M3Field.Size, M3Field.Size);
         M3Tutor.Init();
-        M3Tutor.Wnd.Setup("tutor9_text1", field.GetCellPosition(2), 2);
-        M3Tutor.Wnd.ShowArrow2(field.GetCellPosition(5), 2);
+        M3Tutor.Wnd.Setup("tutor9_text1", field.GetCellTransform(2), 2);
+        M3Tutor.Wnd.ShowArrow2(field.GetCellTransform(5), 2);
         field.SetValidTouch(M3Field.Size, M3Field.Size);
         field.HideTips();
         WaitTap = true;

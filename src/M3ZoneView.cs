@@ -12,7 +12,7 @@ internal class M3ZoneView : M3ChipView
         _icon = this.GetChild<Image>("icon");
     }
 
-    public override void Setup(M3Place place, M3Chip chip)
+    public override void Setup(M3PlaceView place, M3Chip chip)
     {
         base.Setup(place, chip);
         // Zero duration restores full alpha at once, undoing an earlier Disappear fade when the

@@ -115,7 +115,7 @@ internal static class Match3Helper
         M3Cell cell = level.Cells[cellIndex];
         if(cell.Type == M3CellType.SpecialEmmiter)
           specialEmmiters.Add(cellIndex);
-        if(cell.Type != M3CellType.None)
+        if(cell.Type != M3CellType.Space)
         {
           emmiters.Add(cellIndex);
           break;
@@ -133,7 +133,7 @@ internal static class Match3Helper
   /// Counts how much of a task's target is still on the field. Frog ignores chipParam and always
   /// asks with -1, and ColorBoxRandom sums ColorBox health over params 2 to 8.
   /// </summary>
-  public static int GetHealthForTask(ISumHealthGetter field, M3TaskType task, int chipParam)
+  public static int GetHealthForTask(ISumHealthGetter field, M3TaskType task, int chipParam = -1)
   {
     switch(task)
     {
@@ -339,6 +339,48 @@ internal static class Match3Helper
   }
 
   /// <summary>
+  /// Like the overload above, but every place must also have the given cell type.
+  /// </summary>
+  public static int GetCellsWith(
+    M3Field field,
+    M3ChipType chip,
+    M3ChipBonus bonus,
+    M3CellType cell,
+    List<int> cells)
+  {
+    int count = 0;
+    for(int index = 0; index < M3Field.Size; ++index)
+    {
+      M3Place place = field.Place(index);
+      if((chip == M3ChipType.None || place.Chip.Type == chip) && (bonus == M3ChipBonus.None || place.Chip.Bonus == bonus) && place.Cell.Type == cell)
+      {
+        ++count;
+        if(cells != null)
+          cells.Add(index);
+      }
+    }
+    return count;
+  }
+
+  /// <summary>
+  /// A random side neighbour that matter can root into: a simple cell holding a chip that can be
+  /// rooted. Null when there is none.
+  /// </summary>
+  public static M3Place GetRandomNeighbourForRooting(M3Place place)
+  {
+    Match3Helper.Neighbours.Clear();
+    for(int index = 0; index < place.Neighbours.Length; index += 2)
+    {
+      M3Place neighbour = place.Neighbours[index];
+      if(neighbour.Idx >= 0 && neighbour.Cell.Type == M3CellType.Simple && neighbour.Chip.CanBeRooted)
+        Match3Helper.Neighbours.Add(neighbour);
+    }
+    if(Match3Helper.Neighbours.Count == 0)
+      return (M3Place) null;
+    return Match3Helper.Neighbours[Helper.SyncRand(0, Match3Helper.Neighbours.Count)];
+  }
+
+  /// <summary>
   /// Scans every second neighbour and stops at the first match, so at most one candidate is
   /// collected and the random pick is always index 0 or null.
   /// </summary>
@@ -492,7 +534,7 @@ internal static class Match3Helper
   }
 
   /// <summary>
-  /// View-side twin of the method above. Here a hole is any cell of type None, not IsSpace.
+  /// View-side twin of the method above. Here a hole is any cell of type Space.
   /// </summary>
   public static List<M3PlaceView> GetArea(
     M3FieldView field,
@@ -523,7 +565,7 @@ internal static class Match3Helper
       for(int column = minX; column <= maxX; ++column)
       {
         M3PlaceView m3PlaceView = field.Place(column + row * M3Field.Width);
-        if(m3PlaceView.Cell.Type != M3CellType.None || !skipHole)
+        if(m3PlaceView.Cell.Type != M3CellType.Space || !skipHole)
           m3PlaceViewList.Add(m3PlaceView);
       }
     }

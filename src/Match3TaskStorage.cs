@@ -86,7 +86,7 @@ class Match3TaskStorage : ExtMonoBeh
 		M3TaskView task = inactive.Find(x => !x.Visible);
 		if(task == null)
 		{
-			task = prefab.Clone(root);
+			task = prefab.Clone<M3TaskView>(root);
 			inactive.Add(task);
 		}
 		else

@@ -99,7 +99,7 @@ internal class Match3TutorWnd : GuiScreen
         _onClone = onClone;
 
         _original = screen.GetChild<ExtMonoBeh>(item);
-        _clone = _original.Clone();
+        _clone = _original.Clone<ExtMonoBeh>();
         _clone.transform.SetParent(Self, true);
 
         // This flag is true when width >= height, so the name is the reverse of the real

@@ -1,7 +1,7 @@
 /// <summary>
-/// Book events ("open", "flip", "purchase" are sent as type 3), heard by MenuContext.
+/// The book's events ("open", "flip") are the GameEvent.BookFinishOpen type, heard by MenuContext.
 /// </summary>
-public enum MatchEventType
+internal enum MatchEventType
 {
-    Match = 3
+    Match = GameEvent.BookFinishOpen
 }

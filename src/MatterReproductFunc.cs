@@ -30,7 +30,7 @@ internal class MatterReproductFunc : IDoDamageFunc, IFieldFunc
         }
 
         // Growth waits, checking every 0.05 s, until the board stops moving.
-        if (!GameWnd.Field.IsStatic)
+        if (!GameWnd.Field.IsStatic())
         {
             // Если карта еще падает, то ждем пока все остановится перед ростом
             new TweenWait(

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-internal class NodeStorage : MonoBehaviour {
+internal class NodeStorage : ExtMonoBeh {
  public GameObject[] Nodes;
 
  public void HideAll()
@@ -26,5 +26,19 @@ internal class NodeStorage : MonoBehaviour {
    }
   }
   return null;
+ }
+
+ /// <summary>
+ /// Hides every node, then shows the one at idx. Returns null and leaves all hidden if there is
+ /// none.
+ /// </summary>
+ public GameObject ShowNode(int idx)
+ {
+  HideAll();
+  if (idx < 0 || idx >= Nodes.Length || Nodes[idx] == null) {
+   return null;
+  }
+  Nodes[idx].SetActive(true);
+  return Nodes[idx];
  }
 }

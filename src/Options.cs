@@ -14,6 +14,7 @@ internal class Options : IWantSave, ISoundOptions
 
     public bool Sound { get; set; }
     public bool Music { get; set; }
+    public bool NotifsOn { get; set; }
 
     public override void Load(JSONNode data)
     {
@@ -37,6 +38,7 @@ internal class Options : IWantSave, ISoundOptions
         CurLang = data.GetEnum("lang", sysLang);
         Sound = data.GetBool("sound", true);
         Music = data.GetBool("music", true);
+        NotifsOn = data.GetBool("notifs", true);
         Lang.Instance.SetLang(CurLang);
     }
 
@@ -45,5 +47,6 @@ internal class Options : IWantSave, ISoundOptions
         data.Add("lang", CurLang.ToString());
         data.Add("sound", Sound);
         data.Add("music", Music);
+        data.Add("notifs", NotifsOn);
     }
 }

@@ -15,7 +15,7 @@ class Player : IWantSave
 
 	/// <summary>
 	/// An absent or empty "data" key starts a new player. Otherwise the caller still has to run
-	/// JobAfterLoad.
+	/// JobAfterLoad. Progress is kept beside "data", under its own keys.
 	/// </summary>
 	public override void Load (JSONNode data)
 	{
@@ -23,8 +23,10 @@ class Player : IWantSave
 		if (string.IsNullOrEmpty (sdata)) {
 			Data = new DbPlayer ();
 			Data.NewPlayer ();
-		} else
+		} else {
 			Data = JsonUtility.FromJson<DbPlayer> (sdata);
+			Data.Progress.Load (data);
+		}
 	}
 
 	/// <summary>
@@ -37,5 +39,6 @@ class Player : IWantSave
 		var json = JsonUtility.ToJson (Data);
 		Data.Signature = Net.Md5Sum (json + 17032015);
 		data.Add ("data", JsonUtility.ToJson (Data));
+		Data.Progress.Save (data);
 	}
 }

@@ -7,6 +7,7 @@ class RewardItem : ExtMonoBeh
     private Image _icon;
     private Text _count;
     private Animation _anims;
+    private ExtMonoBeh _prefab;
 
     protected override void OnAwake()
     {
@@ -26,6 +27,73 @@ class RewardItem : ExtMonoBeh
         if (_count != null)
         {
             _count.text = "x" + count;
+        }
+    }
+
+    public int ResId { get; private set; }
+
+    /// <summary>
+    /// Shows the reward prefab of resId from storage, or the resource's icon when it has none, with
+    /// the count. With show set it stays hidden for delay seconds and then plays its show clip;
+    /// show 0 updates it in place, as for the doubled reward.
+    /// </summary>
+    public void Setup(float delay, UniStorage storage, int resId, int count, int show = 1)
+    {
+        ResId = resId;
+        if (_prefab != null)
+        {
+            _prefab.Visible = false;
+        }
+        _prefab = storage.Get(resId, Self);
+        if (_icon != null)
+        {
+            _icon.gameObject.SetActive(_prefab == null);
+            _icon.sprite = ResStorage.GetSprite(DataStorage.Resources[resId].Icon);
+        }
+        if (_count != null)
+        {
+            _count.text = "x" + count;
+        }
+        if (show == 0)
+        {
+            return;
+        }
+        if (delay > 0f)
+        {
+            StartCoroutine(Appear(delay));
+        }
+        else
+        {
+            PlayShow();
+        }
+    }
+
+    private IEnumerator Appear(float delay)
+    {
+        SetShown(false);
+        yield return new WaitForSeconds(delay);
+        SetShown(true);
+        PlayShow();
+    }
+
+    private void PlayShow()
+    {
+        var anims = GetComponent<Animation>();
+        if (anims != null)
+        {
+            anims.Play();
+        }
+    }
+
+    private void SetShown(bool vis)
+    {
+        if (_prefab != null)
+        {
+            _prefab.Visible = vis;
+        }
+        if (_count != null)
+        {
+            _count.gameObject.SetActive(vis);
         }
     }
 

@@ -89,6 +89,9 @@ internal class RoadFunc : IFieldFunc, INeighbourFunc
     {
     }
 
+    // A collect on the next road cell is the damage that moves the character.
+    public void OnNeighbour(M3Field field, int cell, int neighbour) => OnNeighbourDamage(field.Place(cell), field.Place(neighbour), 0f);
+
     public void OnNeighbourDamage(M3Place place, M3Place neighbour, float delay)
     {
         if (place.ChipData == null || place.ChipData.Type != M3ChipType.RoadChar)

@@ -1,7 +1,7 @@
 /// <summary>
-/// Match-3 rule events; a frog move is type 0, which PersView counts.
+/// A frog move is the GameEvent.FrogEat type, which PersView counts.
 /// </summary>
-public enum RuleEvents
+internal enum RuleEvents
 {
-    FrogMove = 0
+    FrogMove = GameEvent.FrogEat
 }

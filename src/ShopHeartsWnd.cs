@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Helpers;
 
 /// <summary>
 /// Hearts shop window: hearts come from adverts or purchase, and unlimited hearts are timed.

@@ -20,6 +20,17 @@ class ShopItem : ExtMonoBeh
 
     public UnityAction<ShopItem> OnBuy = delegate { };
 
+    /// <summary>
+    /// How many icons fly to the counter when this pack is bought.
+    /// </summary>
+    [SerializeField]
+    private int _flyCount = 5;
+
+    public int FlyCount
+    {
+        get { return _flyCount; }
+    }
+
     protected override void OnAwake()
     {
         base.OnAwake();
@@ -147,6 +158,69 @@ class ShopItem : ExtMonoBeh
         {
             _saleSlot.SetActive(false);
         }
+    }
+
+    /// <summary>
+    /// A pack of count for price. baseCount and basePrice are the first pack's: a pack that gives
+    /// more for its price shows the count the first pack's rate would give as the old count. An
+    /// empty name keeps the resource's title.
+    /// </summary>
+    public void Setup(DbResource item, int count, int price, int baseCount, int basePrice, string name)
+    {
+        Setup(item);
+        if (!string.IsNullOrEmpty(name))
+        {
+            _title.text = Lang.Get(name);
+        }
+        SetCount(count);
+        SetPrice(price);
+
+        // A base of 0 (the tutorial's item) has nothing to compare with.
+        if (baseCount > 0 && basePrice > 0 && _saleSlotCount != null && _saleCount != null)
+        {
+            int old = price * baseCount / basePrice;
+            _saleSlotCount.SetActive(count > old);
+            _saleCount.text = old.ToString();
+        }
+    }
+
+    /// <summary>
+    /// A magic shop item: a resource, or a chest shown by its drop table. Once bought up to its
+    /// limit, "Bought" stands in place of the price.
+    /// </summary>
+    public void Setup(bool bought, DbMagicShopItem item)
+    {
+        if (!string.IsNullOrEmpty(item.Resource))
+        {
+            Setup(DataStorage.GetResource(item.Resource));
+        }
+        else
+        {
+            DbDropTable chest = DataStorage.GetDropTable(item.Chest);
+            Item = null;
+            Pers = null;
+            for (int i = 0; i < _icons.Length; i++)
+            {
+                if (_icons[i] != null)
+                {
+                    _icons[i].enabled = true;
+                    _icons[i].sprite = ResStorage.GetSprite(chest.Icon);
+                }
+            }
+            _fx.color = Helper.ColorFromInt(chest.FonFxColor);
+            if (_saleSlotCount != null)
+            {
+                _saleSlotCount.SetActive(false);
+            }
+            if (_saleSlot != null)
+            {
+                _saleSlot.SetActive(false);
+            }
+        }
+
+        _title.text = Lang.Get(item.Name);
+        SetCount(item.Count);
+        _price.text = bought ? Lang.Get("txt_bought") : item.CrystalPrice.ToString();
     }
 
     /// <summary>

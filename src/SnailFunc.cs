@@ -27,7 +27,7 @@ internal class SnailFunc : ThingFunc, IOnTurnFunc
                 neighbour.Cell.DdCell,
                 SwipeState.Booster
             );
-            place.Chip.OnSwap();
+            place.Chip.OnSwap(place.Field, place.Idx, neighbour.Idx);
             AudioManager.Instance.PlayExternalSound("m3_snail_move", false, 0.0f, 1);
         }
     }

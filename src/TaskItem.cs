@@ -9,6 +9,7 @@ class TaskItem : ExtMonoBeh
     private Image _complete;
 
     private int _task;
+    private bool _zone;
     private M3TaskView _view;
     private ISumHealthGetter _getter;
 
@@ -31,17 +32,18 @@ class TaskItem : ExtMonoBeh
     }
 
     /// <summary>
-    /// The task is read from the current level each time rather than cached.
+    /// The task is read from the current level each time rather than cached; a zone's item reads
+    /// the level's zone tasks.
     /// </summary>
     public M3Task Task
     {
         get
         {
-            return GameData.Level.Tasks[_task];
+            return _zone ? GameData.Level.ZoneTasks[_task] : GameData.Level.Tasks[_task];
         }
     }
 
-    public void Setup(int task, ISumHealthGetter sumGetter)
+    public void Setup(int task, ISumHealthGetter sumGetter, bool zone = false)
     {
         if (_view != null)
         {
@@ -50,6 +52,7 @@ class TaskItem : ExtMonoBeh
         }
 
         _task = task;
+        _zone = zone;
 
         // Invalid tasks hide the item and keep no view. The previous view was already released
         // above.
@@ -123,6 +126,11 @@ class TaskItem : ExtMonoBeh
                 _val.SetTextVis(!Task.IsComplete);
             }
         }
+    }
+
+    public TaskItem Clone()
+    {
+        return Clone<TaskItem>(Self.parent);
     }
 
     public Transform FlyTarget

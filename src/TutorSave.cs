@@ -16,6 +16,15 @@ internal class TutorialPos
     public string Stage;
 	public bool CameraLock;
 	public List<string> ValidTouches;
+
+    /// <summary>
+    /// The position before any tutorial save, with no extra tutor. A new object each time, so no two
+    /// profiles share one.
+    /// </summary>
+    public static TutorialPos start
+    {
+        get { return new TutorialPos { Tutor = DopTutors.None }; }
+    }
 }
 
 

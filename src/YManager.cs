@@ -184,7 +184,7 @@ public class YManager : MonoBehaviour
 		YSDK.InterstitialSetPeriod(_interstitialPeriodShow);
 	}
 	//reward
-	public static void RewardShow(GameObject _parentObj, string _methodCallback, string _rewardKey, string _rewardValue)
+	public static void RewardShow(GameObject _parentObj, string _methodCallback, string _rewardKey = "", string _rewardValue = "")
 	{
 		YSDK.RewardShow(_parentObj, _methodCallback, _rewardKey, _rewardValue);
 	}

@@ -860,7 +860,7 @@ namespace Stage
 				{
 					// SyncRand keeps the choice the same on every synchronised client.
 					var index = Helper.SyncRand(0, cell.Count);
-					var jump = M3CmdQueue.Push(new M3CmdJump(frog.Item, cell[index]));
+					var jump = M3CmdQueue.Push(new M3CmdJump(frog.Item, cell[index], true));
 					jump.Process(field);
 					EventsManager.Instance.Invoke(RuleEvents.FrogMove, null, 1);
 				}

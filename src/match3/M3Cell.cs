@@ -49,5 +49,17 @@ namespace match3
 			    field.OnCellCollectComplete(cell);
 		    }
 	    }
+
+		// урон ячейке - это её сбор
+		public void DoDamage(M3Place place, float delay, float waitingForComplete = 0f)
+		{
+			OnCollect(place.Field, place.Idx);
+		}
+
+		// сообщить функциям поля (задачам) о ячейке
+		public void SendTask(M3Place place)
+		{
+			place.Field.OnCellCollectComplete(place.Idx);
+		}
     }
 }

@@ -30,6 +30,8 @@ namespace match3
 
 		public M3ChipType OldType;
 		public int Health = 1;
+		// номер зоны, в которой стоит фишка; 0 - вне зон
+		public int Zone;
 
 		INeighbourFunc _neighbourFunc;
 		ISwapFunc _swapFunc;
@@ -69,6 +71,12 @@ namespace match3
 			// Для бомбы типа Color диапазон её огня устанавливается случайным образом
 			if (Type == M3ChipType.ColorBomb && CurParam1 > Param1)
 				CurParam1 = Helper.SyncRand(MinRange, MaxRange);
+		}
+
+		// спавн вне поля: только параметры и уид, без функции спавна поля
+		public void OnSpawn(bool healthFromParam = false)
+		{
+			OnSpawn(null, -1, healthFromParam);
 		}
 
 		int MinRange { get { return Param1 * (CurParam1 - Param1) / 4; } }
@@ -112,7 +120,7 @@ namespace match3
 					case M3ChipType.Blue:
 					case M3ChipType.Green:
 					case M3ChipType.Yellow:
-					case M3ChipType.Black:
+					case M3ChipType.Purple:
 					case M3ChipType.White:
 						return (int)Type;
 					default:
@@ -132,7 +140,7 @@ namespace match3
 				case M3ChipType.Blue:
 				case M3ChipType.Green:
 				case M3ChipType.Yellow:
-				case M3ChipType.Black:
+				case M3ChipType.Purple:
 				case M3ChipType.White:
 					return true;
 				default:
@@ -252,6 +260,51 @@ namespace match3
 			if (_neighbourFunc != null)
 				return _neighbourFunc.Count(field, cell, neighbour, type, bonus, task, valid);
 			return 0;
+		}
+
+		// данные фишки: сама фишка модели
+		public M3Chip ChipData { get { return this; } }
+
+		public bool HaveBonus { get { return Bonus != M3ChipBonus.None; } }
+		// материя может пустить корень только в простую цветную фишку без бонуса
+		public bool CanBeRooted { get { return !IsEmpty && IsColor && Bonus == M3ChipBonus.None; } }
+		// фишки со своей функцией сбора (бомбы) отвечают на урон ею
+		public bool HaveDoDamageFunc { get { return _collectFunc != null; } }
+		public bool IsDestroy { get { return IsEmpty || Health <= 0; } }
+		// живой бонус (лёд, паутина) закрывает фишку собой
+		public bool IsShield { get { return _paramBonus != null && BonusHealth > 0; } }
+		public bool SkipNextTurn { get; set; }
+
+		long _busyTill;
+		public bool IsBusy { get { return Helper.LocalTimeStampMs < _busyTill; } }
+		public void ForceBusy(float duration)
+		{
+			_busyTill = Math.Max(_busyTill, Helper.LocalTimeStampMs + (long) (duration * 1000));
+		}
+
+		public void SetCurParam(M3Place place, int val)
+		{
+			CurParam1 = val;
+		}
+
+		/// <summary>
+		/// A hit collects the chip in place; the view plays the collect after delay. Chips with a
+		/// collect function queue their own commands, as bombs do.
+		/// </summary>
+		public void DoDamage(M3Place place, float delay, float waitingForComplete = 0f)
+		{
+			if (IsEmpty || !CanBeDestroy)
+				return;
+			if (!HaveCollectFunc)
+				M3CmdQueue.Push(new M3CmdCollectOne()).Setup(place.Item, delay);
+			place.DoCollect(place.Field);
+			place.SendNeighboursOnCollectEvent(place.Field);
+		}
+
+		public void DoHeal(M3Place place, float delay)
+		{
+			if (Health < MaxHealth)
+				Health++;
 		}
 
 		public void Annihilate(bool force = false)

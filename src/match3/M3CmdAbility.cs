@@ -124,7 +124,7 @@ namespace match3
         private float _destroySpeed;
         private UnityAction<M3FieldView, M3PlaceView[], float, M3CmdAbility> _specialApply;
 
-        public void Setup(IAbilityFunc func, M3CmdItem target, List<M3CmdItem> combo, bool withFx, bool finish, float destroySpeed)
+        public void Setup(IAbilityFunc func, M3CmdItem target, List<M3CmdItem> combo, bool withFx, bool finish, float destroySpeed = 0f)
         {
             _func = func;
             _combos.Clear();

@@ -355,6 +355,12 @@ namespace match3
             Setup();
         }
         //-----------------------------------------------------------------
+        public void OnLoadBufferLevel(int idx)
+        {
+            _level = M3Level.LoadBuffer(idx);
+            Setup();
+        }
+        //-----------------------------------------------------------------
         private void OnLoadChallengeLevel(int lvl)
         {
             _levelIdx = lvl;

@@ -22,6 +22,8 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by scripts since the last Reset.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
+        private static float _fixedTime;
+
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
@@ -34,6 +36,22 @@ namespace UnityEngine
                     Send(mb, "Start");
                 }
             }
+            // As in Unity, FixedUpdate runs once for each fixed step that fits in the time passed,
+            // with deltaTime reading the fixed step meanwhile.
+            _fixedTime += Time.deltaTime;
+            while (Time.fixedDeltaTime > 0f && _fixedTime >= Time.fixedDeltaTime)
+            {
+                _fixedTime -= Time.fixedDeltaTime;
+                Time.SetDelta(Time.fixedDeltaTime);
+                foreach (var mb in frame)
+                {
+                    if (Object.IsAlive(mb) && mb.Started && mb.isActiveAndEnabled)
+                    {
+                        Send(mb, "FixedUpdate");
+                    }
+                }
+            }
+            Time.SetDelta(deltaTime * Time.timeScale);
             foreach (var mb in frame)
             {
                 if (Object.IsAlive(mb) && mb.Started && mb.isActiveAndEnabled)
@@ -91,6 +109,7 @@ namespace UnityEngine
             _yieldFrame.Clear();
             _pendingDestroy.Clear();
             Errors.Clear();
+            _fixedTime = 0f;
             Time.ResetClock();
         }
 

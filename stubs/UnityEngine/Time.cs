@@ -27,6 +27,11 @@ namespace UnityEngine
             frameCount++;
         }
 
+        internal static void SetDelta(float dt)
+        {
+            deltaTime = dt;
+        }
+
         internal static void OnLevelLoaded()
         {
             _levelLoadTime = time;
