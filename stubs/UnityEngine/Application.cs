@@ -44,11 +44,11 @@ namespace UnityEngine
 
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
-        public static string identifier { get; set; } = "com.example.magicbook";
+        public static string identifier { get; set; } = "com.example.game";
 
         public static string version { get; set; } = "1.0";
 
-        public static string productName { get; set; } = "MagicBook";
+        public static string productName { get; set; } = "Game";
 
         public static int targetFrameRate { get; set; } = -1;
 
