@@ -162,7 +162,6 @@ internal static class DataStorage
 		MagicShop = JsonUtility.FromJson<DbMagicShop>(ResStorage.GetText("Params/magic_shop"));
 		MagicShop.CheckSignature();
 
-		DevLevels = JsonUtility.FromJson<DevLevels>(ResStorage.GetText("Params/dev_levels"));
 		ReloadMissions();
 
 		yield return new WaitForSeconds(0.1f);
