@@ -1,7 +1,8 @@
 // Stand-in for Unity's player loop (not a Unity API): the host and the tests step frames here.
 // Each frame calls Start once, then Update, the coroutines, LateUpdate and the end-of-frame
 // coroutines of active behaviours, then removes what was destroyed. Script exceptions are logged
-// and kept in Errors, as Unity logs them and goes on.
+// and kept in Errors, as Unity logs them and goes on. ApplicationPause sends OnApplicationPause, as
+// the player does when the app goes to the background.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,9 +134,9 @@ namespace UnityEngine
             Console.Error.WriteLine(e);
         }
 
-        private static MethodInfo FindMessage(Type type, string message)
+        private static MethodInfo FindMessage(Type type, string message, params Type[] args)
         {
-            string key = type.FullName + ":" + message;
+            string key = type.FullName + ":" + message + ":" + args.Length;
             if (_messages.TryGetValue(key, out var mi))
             {
                 return mi;
@@ -143,7 +144,7 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 mi = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
+                    null, args, null);
                 if (mi != null)
                 {
                     break;
@@ -153,17 +154,32 @@ namespace UnityEngine
             return mi;
         }
 
-        /// <summary>Calls a Unity message (Awake, Start, Update, ...) when the script declares it.</summary>
-        internal static void Send(MonoBehaviour mb, string message)
+        /// <summary>
+        /// Sends OnApplicationPause(paused) to the active behaviours, as the player does when the app
+        /// goes to the background (true) or comes back (false).
+        /// </summary>
+        public static void ApplicationPause(bool paused)
         {
-            var mi = FindMessage(mb.GetType(), message);
+            foreach (var mb in _behaviours.ToArray())
+            {
+                if (Object.IsAlive(mb) && mb.isActiveAndEnabled)
+                {
+                    Send(mb, "OnApplicationPause", paused);
+                }
+            }
+        }
+
+        /// <summary>Calls a Unity message (Awake, Start, Update, ...) when the script declares it.</summary>
+        internal static void Send(MonoBehaviour mb, string message, params object[] args)
+        {
+            var mi = FindMessage(mb.GetType(), message, Array.ConvertAll(args, a => a.GetType()));
             if (mi == null)
             {
                 return;
             }
             try
             {
-                var res = mi.Invoke(mb, null);
+                var res = mi.Invoke(mb, args.Length > 0 ? args : null);
                 if (res is IEnumerator routine)
                 {
                     mb.StartCoroutine(routine);

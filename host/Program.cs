@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The start: does Unity's part for the loading scene, steps frames until the game asks for the
+/// next scene, then prints what loaded.
+/// </summary>
+internal static class Program
+{
+    private static int Main()
+    {
+        LoadingScene.Create();
+        if (!EngineLoop.RunUntil(() => SceneManager.LastRequested != null, 60 * 60))
+        {
+            Console.WriteLine("The loading scene asked for no scene.");
+            return 1;
+        }
+        // The app goes to the background as it ends, as on a phone, and the game saves then.
+        EngineLoop.ApplicationPause(true);
+
+        Console.WriteLine("resources: " + DataStorage.Resources.Count);
+        Console.WriteLine("characters: " + DataStorage.Personages.Count);
+        Console.WriteLine("bank items: " + DataStorage.Bank.Items.Count);
+        Console.WriteLine("drop tables: " + DataStorage.DropTables.Count);
+        Console.WriteLine("daily items: " + DataStorage.Daily.Items.Count);
+        Console.WriteLine("player created: " + DateTimeOffset.FromUnixTimeSeconds(DataStorage.Player.CreateTime).UtcDateTime.ToString("u"));
+        Console.WriteLine("hearts: " + DataStorage.Player.Hearts);
+        Console.WriteLine("crystals: " + DataStorage.Player.Crystals);
+        Console.WriteLine("progress: " + LoaderContext.PlayerProgress);
+        Console.WriteLine("available parts: " + string.Join(", ", LoaderContext.AvailableParts));
+        Console.WriteLine("scene: " + SceneManager.LastRequested);
+        return EngineLoop.Errors.Count == 0 ? 0 : 1;
+    }
+}
