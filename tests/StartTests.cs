@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void LoadingSceneAsksForTheMenuWithTheShippedTablesLoaded()
+    {
+        LoadedGame.EnsureLoaded();
+
+        Assert.Equal("menu", LoadedGame.RequestedScene);
+        Assert.Equal("", LoadedGame.ErrorLog);
+        Assert.True(DataStorage.IsLoaded);
+        Assert.NotNull(InappManager.InApp);
+        foreach (Inapps sku in Enum.GetValues(typeof(Inapps)))
+            Assert.True(sku == Inapps.last || DataStorage.Bank.GetSkuItem(sku.ToString()) != null, sku.ToString());
+        foreach (ResId id in Enum.GetValues(typeof(ResId)))
+            Assert.True(DataStorage.Resources.ContainsKey((int)id), id.ToString());
+        foreach (var pers in DataStorage.Personages.Values)
+            Assert.All(pers.Ability, x => Assert.NotNull(AbilityFuncFabric.Get(x.Class)));
+    }
+
+    [Fact]
+    public void ParamsTableWhoseSignatureDoesNotMatchTakesItsBadSignaturePath()
+    {
+        LoadedGame.EnsureLoaded();
+        var resources = ResStorage.GetText("Params/resources");
+        var constants = ResStorage.GetText("Params/constants");
+
+        var shipped = JsonUtility.FromJson<DbResources>(resources);
+        shipped.CheckSignature();
+        Assert.DoesNotContain(shipped.Resources, x => x.CrystalPrice == 1000);
+
+        var changed = JsonUtility.FromJson<DbResources>(resources.Replace("\"Value\": 5", "\"Value\": 50"));
+        changed.CheckSignature();
+        Assert.All(changed.Resources, x => Assert.Equal(1000, x.CrystalPrice));
+
+        // The start's publish build falls back to its own constants.
+        var changedConstants = JsonUtility.FromJson<DbConstants>(constants.Replace("\"StartupCrystals\": 100", "\"StartupCrystals\": 900"));
+        changedConstants.CheckSignature();
+        Assert.Equal(0, changedConstants.StartupCrystals);
+        Assert.Equal(1, changedConstants.StartupHearts);
+    }
+
+    [Fact]
+    public void SavedPlayerLoadsBackWithItsResultsAndProgress()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        var first = new Player();
+        new Saver(false, "start_test").AddWanter(first);
+        first.Data.Results.Add(new MissionResult { BestScores = 700, Stars = 2 });
+        first.Data.Progress.LevelId = 2;
+        Saver.DoSave();
+
+        var again = new Player();
+        new Saver(false, "start_test").AddWanter(again);
+        again.Data.JobAfterLoad();
+
+        Assert.Equal(first.Data.CreateTime, again.Data.CreateTime);
+        Assert.Equal(700, again.Data.Results[1].BestScores);
+        Assert.Equal(2, again.Data.Progress.LevelId);
+    }
+
+    [Fact]
+    public void UpdatePlayerProgressCountsTheLastScoredResultAndTheChallengeItReaches()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        var results = DataStorage.Player.Results;
+        var kept = new List<MissionResult>(results);
+        try
+        {
+            results.Clear();
+            for (int i = 0; i < 12; i++)
+                results.Add(new MissionResult { BestScores = i < 10 ? 500 : 0 });
+
+            DataLoader.Instance.StartCoroutine(LoaderContext.UpdatePlayerProgress());
+            EngineLoop.Run(30);
+
+            Assert.Equal(10, LoaderContext.PlayerProgress);
+            // Fireball's parts (14) as owned; level 10's challenge chest frees Bigfoot (15), and the
+            // next by order, Troll (16), follows.
+            Assert.Equal(new[] { 14, 15, 16 }, LoaderContext.AvailableParts);
+        }
+        finally
+        {
+            results.Clear();
+            results.AddRange(kept);
+        }
+    }
+}
