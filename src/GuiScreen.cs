@@ -61,31 +61,38 @@ internal class GuiScreen : ExtMonoBeh
         Visible = true;
         if (!back)
             transform.SetAsLastSibling();
-
-        if (!_loaded)
-        {
-            _loaded = true;
-            // The nodes are active while OnLoad looks for what is inside them, then start hidden.
-            var nodes = Nodes().ToList();
-            foreach (var node in nodes)
-                node.Visible = true;
-
-            OnLoad();
-            // After OnLoad, so the buttons of the items cloned there report too.
-            foreach (var btn in GetComponentsInChildren<Button>(true))
-            {
-                var b = btn;
-                if (FindOwner(b.transform) == this)
-                    b.onClick.AddListener(() => OnButton(b));
-            }
-
-            foreach (var node in nodes)
-                node.Visible = false;
-        }
+        Load();
 
         if (anim)
             PlayAnim(ShowAnim);
         OnShow();
+    }
+
+    /// <summary>
+    /// Runs OnLoad once. The manager loads its screens at start, as a caller may set one up before
+    /// showing it (TutorStory); a node, or a screen outside a manager, loads on its first Show.
+    /// </summary>
+    internal void Load()
+    {
+        if (_loaded)
+            return;
+        _loaded = true;
+        // The nodes are active while OnLoad looks for what is inside them, then start hidden.
+        var nodes = Nodes().ToList();
+        foreach (var node in nodes)
+            node.Visible = true;
+
+        OnLoad();
+        // After OnLoad, so the buttons of the items cloned there report too.
+        foreach (var btn in GetComponentsInChildren<Button>(true))
+        {
+            var b = btn;
+            if (FindOwner(b.transform) == this)
+                b.onClick.AddListener(() => OnButton(b));
+        }
+
+        foreach (var node in nodes)
+            node.Visible = false;
     }
 
     internal void Hide()

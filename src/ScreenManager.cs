@@ -45,8 +45,14 @@ internal class ScreenManager : ExtMonoBeh
     protected override void OnStart()
     {
         base.OnStart();
-        // Found again, as screens may have been added after Awake; all start hidden.
+        // Found again, as screens may have been added after Awake; the screens are loaded, then all
+        // start hidden.
         FindScreens();
+        foreach (var wnd in _screens.Where(x => x.Parent == null))
+        {
+            wnd.Visible = true;
+            wnd.Load();
+        }
         foreach (var wnd in _screens)
             wnd.Visible = false;
 

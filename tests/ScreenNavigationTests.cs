@@ -46,7 +46,7 @@ public class ScreenNavigationTests
         Btn(msg, "btn_no").gameObject.AddComponent<Animatroller>();
         Btn(msg, "btn_ok").gameObject.AddComponent<Animatroller>();
         var load = Screen<LoadBundleWnd>(manager, "load_bundle");
-        Add<Image>(load, "pr_download");
+        Add<Image>(load, "pr_download").rectTransform.sizeDelta = new Vector2(400f, 10f);
         Add<Image>(load, "black");
         var exit = Screen<ExitWnd>(manager, "exit");
         var lose = Screen<GuiScreen>(exit, "node_lose");
@@ -70,6 +70,10 @@ public class ScreenNavigationTests
         var msg = manager.GetScreen("message");
         Assert.True(map.Visible);
         Assert.False(msg.Visible);
+
+        // Start loads every screen, as TutorStory sets one up before showing it.
+        ((LoadBundleWnd)manager.GetScreen("load_bundle")).SetProgress(0.25f);
+        Assert.Equal(100f, Child(manager, "load_bundle/pr_download").GetComponent<RectTransform>().sizeDelta.x);
 
         // CageView's call: the popup opens over the base screen, which stays visible.
         map.SwitchScreen("message message_cage 4");
