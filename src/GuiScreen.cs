@@ -69,8 +69,9 @@ internal class GuiScreen : ExtMonoBeh
     }
 
     /// <summary>
-    /// Runs OnLoad once. The manager loads its screens at start, as a caller may set one up before
-    /// showing it (TutorStory); a node, or a screen outside a manager, loads on its first Show.
+    /// Runs OnLoad once. The manager loads its screens at start, as callers set some up before
+    /// showing them (TutorStory, M3Tutor); a node, or a screen outside a manager, loads on its first
+    /// Show.
     /// </summary>
     internal void Load()
     {
