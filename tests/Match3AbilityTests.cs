@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 public class Match3AbilityTests
@@ -17,5 +19,49 @@ public class Match3AbilityTests
         field.ApplyAbility(ability, 27, 0);
         Assert.Equal(cleared, Enumerable.Range(0, M3Field.Size).Where(i => chips[i].IsEmpty));
         Assert.Equal((M3ChipType) left, field.Chip(27).Type);
+    }
+
+    [Fact]
+    public void ABossSpawnsItsChipsOnTheFieldAtItsTurn()
+    {
+        Match3Scene.Build();
+        // The game scene's boss place, the loader holding the boss prefab and the level screen's
+        // field view, kept inactive: only its model and touches are used here.
+        var prefab = Resources.CreatePrefab("troll_boss");
+        var anims = prefab.AddComponent<Animation>();
+        anims.AddClip(new AnimationClip { length = 0.5f }, "ability0");
+        prefab.AddComponent<PersView>();
+        var loader = new GameObject("loader").AddComponent<DataLoader>();
+        typeof(DataLoader).GetField("_firstBoss", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, prefab.GetComponent<PersView>());
+        var boss = new GameObject("boss").AddComponent<BossController>();
+        var screen = new GameObject("field");
+        new GameObject("clouds", typeof(Clouds)).transform.SetParent(screen.transform);
+        var view = screen.AddComponent<M3FieldView>();
+        screen.SetActive(false);
+
+        var level = M3Level.Load(0, 0);
+        level.Iterations[0].BossJson = "{\"Prefab\":\"troll_boss\",\"Period\":1,\"Abilities\":[{\"Chip\":{\"Bonus\":"
+            + (int) M3ChipBonus.HorBomb + "},\"Count\":2,\"Class\":\"Spawn\"},{},{}]}";
+        GameData.SetupGame(level, 0, 1);
+        M3CmdQueue.Clear();
+        var field = view.Field;
+        field.Setup(GameData.Level, 7);
+        // GameWnd.Setup starts the boss on the field view.
+        boss.StartCoroutine(boss.Setup(view));
+        EngineLoop.Run(2);
+
+        Match3Helper.FindTips(field);
+        Assert.True(field.Swap(Match3Helper.Tips.GetTips(0).From, Match3Helper.Tips.GetTips(0).To));
+        Match3Scene.Settle(field);
+        Assert.Equal(0, field.State.Count(p => p.Chip.Bonus == M3ChipBonus.HorBomb));
+        // The views have played the queued commands; the boss's clip reaches its hit.
+        M3CmdQueue.Clear();
+        EngineLoop.Run(20);
+        boss.GetComponentInChildren<PersView>().OnAnimationEvent("onHit");
+        EngineLoop.Run(60);
+
+        Assert.Equal(2, field.State.Count(p => p.Chip.Bonus == M3ChipBonus.HorBomb));
+        Assert.True(view.IsTouchesEnabled());
+        Assert.Empty(EngineLoop.Errors);
     }
 }
