@@ -1,10 +1,13 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class Match3AbilityTests
+public class Match3AbilityTests : IDisposable
 {
+    public void Dispose() => Match3Scene.Leave();
+
     [Theory]
     [InlineData("Fireball0", (int) M3ChipType.None, new[] { 18, 19, 20, 26, 27, 28, 34, 35, 36 })]
     [InlineData("Bigfoot0", (int) M3ChipType.None, new[] { 24, 25, 26, 27, 28, 29, 30, 31 })]

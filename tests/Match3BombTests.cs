@@ -1,8 +1,11 @@
+using System;
 using System.Linq;
 using Xunit;
 
-public class Match3BombTests
+public class Match3BombTests : IDisposable
 {
+    public void Dispose() => Match3Scene.Leave();
+
     /// <summary>
     /// Rows of six colours shifted by two, so no three in a line; row 4 reads B P G W R Y B P.
     /// Red at 26 dropped into 34 lines up 32..35, and with red at 36 too, 32..36.

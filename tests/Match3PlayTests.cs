@@ -1,11 +1,14 @@
-using match3;
+using System;
 using System.Linq;
+using match3;
 using Xunit;
 
-public class Match3PlayTests
+public class Match3PlayTests : IDisposable
 {
+    public void Dispose() => Match3Scene.Leave();
+
     [Fact]
-    public void AMatchingSwapCollectsRefillsAndSpendsAMoveAnInvalidOneSpendsNone()
+    public void AMatchingSwapCollectsRefillsAndSpendsAMoveAnInvalidOneOrOneWithoutMovesDoesNot()
     {
         Match3Scene.Build();
         var field = Match3Scene.Play(M3Level.Load(0, 0), 42);
@@ -24,6 +27,11 @@ public class Match3PlayTests
         var bad = Enumerable.Range(0, M3Field.Size - 1).First(i => i % M3Field.Width < M3Field.Width - 1 && !field.HaveCombosAfterSwap(i, i + 1));
         Assert.False(field.Swap(bad, bad + 1, View(field, bad), View(field, bad + 1)));
         Assert.Equal(moves - 1, GameData.Level.Moves);
+
+        Match3Helper.FindTips(field);
+        tips = Match3Helper.Tips.GetTips(0);
+        GameData.Level.Moves = 0;
+        Assert.False(field.Swap(tips.From, tips.To, View(field, tips.From), View(field, tips.To)));
     }
 
     [Fact]

@@ -15,6 +15,10 @@ internal static class Match3Scene
         M3ChipType.Green, M3ChipType.White, M3ChipType.ColorBomb
     };
 
+    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
+    private static object _player;
+    private static DbPers _pers;
+
     public static void Build()
     {
         Sandbox.Reset();
@@ -34,12 +38,22 @@ internal static class Match3Scene
         }
         Add<M3SandClockView>(storage, "_chips", prefabs, "{\"_type\":" + (int) M3ChipType.SandClock + ",\"_canDrop\":true,\"_canBeDestroy\":true}");
 
-        var player = new Player { Data = JsonUtility.FromJson<DbPlayer>("{\"Personages\":[{\"PersId\":1,\"Level\":1}],\"StoredMana\":[0]}") };
-        typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, player);
+        // The loaded player and personage, put back by Leave for whatever else runs in this process.
+        _player = PlayerField.GetValue(null);
+        DataStorage.Personages.TryGetValue(1, out _pers);
+        PlayerField.SetValue(null, new Player { Data = JsonUtility.FromJson<DbPlayer>("{\"Personages\":[{\"PersId\":1,\"Level\":1}],\"StoredMana\":[0]}") });
         DataStorage.Personages[1] = JsonUtility.FromJson<DbPers>("{\"Id\":1,\"Name\":\"Fireball\"}");
 
         // M3FieldView's Awake.
         FuncFabric.Init();
+    }
+
+    public static void Leave()
+    {
+        PlayerField.SetValue(null, _player);
+        DataStorage.Personages.Remove(1);
+        if (_pers != null)
+            DataStorage.Personages[1] = _pers;
     }
 
     /// <summary>
