@@ -46,20 +46,32 @@ public class StartTests
     }
 
     [Fact]
-    public void SavedPlayerLoadsBackWithItsResultsAndProgress()
+    public void SavedPlayerAndOptionsLoadBackInANewSaver()
     {
         LoadedGame.EnsureLoaded();
         Sandbox.Reset();
+        var saver = new Saver(false, "start_test");
+        var options = new Options();
         var first = new Player();
-        new Saver(false, "start_test").AddWanter(first);
+        saver.AddWanter(options);
+        saver.AddWanter(first);
+        options.Sound = false;
+        options.CurLang = SystemLanguage.French;
         first.Data.Results.Add(new MissionResult { BestScores = 700, Stars = 2 });
         first.Data.Progress.LevelId = 2;
         Saver.DoSave();
 
         var again = new Player();
-        new Saver(false, "start_test").AddWanter(again);
+        var optionsAgain = new Options();
+        saver = new Saver(false, "start_test");
+        saver.AddWanter(optionsAgain);
+        saver.AddWanter(again);
         again.Data.JobAfterLoad();
+        Lang.Instance.SetLang(SystemLanguage.English);
 
+        Assert.False(optionsAgain.Sound);
+        Assert.True(optionsAgain.Music);
+        Assert.Equal(SystemLanguage.French, optionsAgain.CurLang);
         Assert.Equal(first.Data.CreateTime, again.Data.CreateTime);
         Assert.Equal(700, again.Data.Results[1].BestScores);
         Assert.Equal(2, again.Data.Progress.LevelId);
