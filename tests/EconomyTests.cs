@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using utils;
+using Xunit;
+
+/// <summary>
+/// The economy runs on the loaded game's player; each test puts back what it changed there.
+/// </summary>
+public class EconomyTests : IDisposable
+{
+    const string Receipt = "{\"Store\":\"GooglePlay\",\"Payload\":\"{}\"}";
+    readonly string _kept;
+
+    public EconomyTests()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        _kept = JsonUtility.ToJson(DataStorage.Player);
+    }
+
+    public void Dispose()
+    {
+        JsonUtility.FromJsonOverwrite(_kept, DataStorage.Player);
+        Application.isMobilePlatform = true;
+    }
+
+    static DbPlayer Saved()
+    {
+        var data = JSON.Parse(PlayerPrefs.GetString("optionsp"))["player"].GetKey("data", "");
+        return JsonUtility.FromJson<DbPlayer>(data);
+    }
+
+    [Fact]
+    public void ABoughtSkuGrantsWhatTheBankSaysAndSavesADeclinedOneNothing()
+    {
+        // The stand-in's receipt passes only where the game's check leaves it open: off mobile.
+        Application.isMobilePlatform = false;
+        var button = new GameObject("buy").AddComponent<Button>().gameObject.AddComponent<InappButton>();
+        button.Sku = "v2crystal1";
+        var crystals = DataStorage.Player.Crystals;
+
+        button.GetComponent<Button>().Press();
+        Assert.Equal(crystals, DataStorage.Player.Crystals);
+
+        UnityPurchasing.CompletePurchaseForTest("v2crystal1", Receipt);
+        Assert.Equal(crystals + 300, DataStorage.Player.Crystals);
+        Assert.Equal(crystals + 300, Saved().Crystals);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void ACharacterSkuAddsItUnlimitedHeartsRunLongerAndASaleMultipliesTheCount()
+    {
+        Application.isMobilePlatform = false;
+        var now = Helper.TimeStamp;
+        DataStorage.Player.InfHeartTimer = now + 100;
+        var mana = DataStorage.Player.GetRes("mana_potion").Count;
+        GameEventsManager.Instance.AddEvent(new DbEvent { Type = GameEventType.Sale, Item = Things.ManaPotions, Discount = 200,
+            EndTime = now + 100, Icon = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
+        try
+        {
+            UnityPurchasing.CompletePurchaseForTest("astrologer", Receipt);
+            UnityPurchasing.CompletePurchaseForTest("unlim_hearts0", Receipt);
+            UnityPurchasing.CompletePurchaseForTest("mana0", Receipt);
+        }
+        finally
+        {
+            GameEventsManager.Instance.GetEvents().Clear();
+        }
+
+        Assert.True(DataStorage.Player.HavePers(4));
+        Assert.Equal(now + 7300, DataStorage.Player.InfHeartTimer);
+        Assert.Equal(mana + 10, DataStorage.Player.GetRes("mana_potion").Count);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void AMobilePublishBuildRefusesTheStandInsReceipt()
+    {
+        var crystals = DataStorage.Player.Crystals;
+        UnityPurchasing.CompletePurchaseForTest("v2crystal5", Receipt);
+        Assert.Equal(crystals, DataStorage.Player.Crystals);
+    }
+}
