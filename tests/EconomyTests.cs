@@ -84,4 +84,56 @@ public class EconomyTests : IDisposable
         UnityPurchasing.CompletePurchaseForTest("v2crystal5", Receipt);
         Assert.Equal(crystals, DataStorage.Player.Crystals);
     }
+
+    [Fact]
+    public void HeartsComeBackOnePerRestoreTimeUpToTheStartAndPlaySpendsOneUnlessUnlimited()
+    {
+        var player = DataStorage.Player;
+        var time = DataStorage.Contants.HeartRestoreTime;
+        player.Hearts = 2;
+        player.HeartRestoreTimer = Helper.TimeStamp - time - 10;
+        player.InfHeartTimer = 0;
+        for (var i = 0; i < 3; i++)
+            player.CheckHeartsRestore();
+        Assert.Equal(4, player.Hearts);
+
+        player.PayHeart();
+        Assert.Equal(3, player.Hearts);
+        Assert.InRange(player.HeartRestoreTimer - Helper.TimeStamp, time - 11, time - 9);
+
+        player.Hearts = 4;
+        player.HeartRestoreTimer = Helper.TimeStamp - 1;
+        player.CheckHeartsRestore();
+        Assert.Equal(0L, player.HeartRestoreTimer);
+
+        player.InfHeartTimer = Helper.TimeStamp + 60;
+        player.PayHeart();
+        Assert.Equal(5, player.Hearts);
+    }
+
+    [Fact]
+    public void PlayingAMissionSpendsAHeartAndEachTryPicksTheLevelVariant()
+    {
+        // MissionInfoWnd sets the level up on show; btn_play pays, the restarts count tries too.
+        var level = M3Level.Load(0, 1);
+        level.Iterations = new List<M3Iteration> { new M3Iteration { Duration = 2 }, new M3Iteration { Duration = 3 } };
+        GameData.SetupGame(level, 0, 2);
+        var player = DataStorage.Player;
+        player.Hearts = 5;
+        player.InfHeartTimer = 0;
+
+        player.CheckHeartsRestore();
+        player.PayHeart();
+        GameData.IncTryCount();
+        Assert.Equal(4, player.Hearts);
+
+        var variants = new List<int> { GameData.Iteration };
+        for (var i = 0; i < 5; i++)
+        {
+            GameData.IncTryCount();
+            variants.Add(GameData.Iteration);
+        }
+        Assert.Equal(new[] { 0, 0, 1, 1, 1, 0 }, variants);
+        Assert.Equal(1, player.GetResult(2).TryCount);
+    }
 }
