@@ -537,8 +537,7 @@ class DbPlayer : DbSignature
 			} 
 		}
 		var queue = new ItQueue ();
-		// The new queue's LevelId is not set here, so later lookups by levelId rely on it being
-		// assigned elsewhere.
+		queue.LevelId = levelId;
 		It99.Add (queue);
 
 		int count = UnityEngine.Random.Range (7, 10);

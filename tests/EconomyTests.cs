@@ -136,4 +136,24 @@ public class EconomyTests : IDisposable
         Assert.Equal(new[] { 0, 0, 1, 1, 1, 0 }, variants);
         Assert.Equal(1, player.GetResult(2).TryCount);
     }
+
+    [Fact]
+    public void ALevelOfTheNewVariantRuleKeepsOneQueueThatItsTriesWalk()
+    {
+        var level = M3Level.Load(0, 1);
+        level.NewItVer = true;
+        GameData.SetupGame(level, 0, 3);
+        DataStorage.Player.It99 = null;
+
+        GameData.IncTryCount();
+        GameData.IncTryCount();
+        var queue = Assert.Single(DataStorage.Player.It99);
+        Assert.Equal(3, queue.LevelId);
+
+        // Past the end it goes back a quarter: the last block repeats.
+        DataStorage.Player.GetResult(3).TryCount = queue.Iters.Length;
+        GameData.IncTryCount();
+        Assert.Equal(queue.Iters[queue.Iters.Length * 3 / 4], GameData.Iteration);
+        Assert.Single(DataStorage.Player.It99);
+    }
 }
