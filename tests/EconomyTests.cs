@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -155,5 +156,39 @@ public class EconomyTests : IDisposable
         GameData.IncTryCount();
         Assert.Equal(queue.Iters[queue.Iters.Length * 3 / 4], GameData.Iteration);
         Assert.Single(DataStorage.Player.It99);
+    }
+
+    [Fact]
+    public void ChestsRollPartsThatTheProgressAllowsTheShopChestPaidWithCrystals()
+    {
+        var player = DataStorage.Player;
+        var parts = LoaderContext.AvailableParts;
+        Func<int> owned = () => parts.Sum(x => player.GetRes(x).Count);
+        var before = owned();
+
+        // MissionWinWnd: the level's chest rolls one part per new star and grants it.
+        var levelChest = DataStorage.DropTables[M3Level.Load(0, 0).RewardChest];
+        for (var i = 0; i < 3; i++)
+            Assert.Contains(levelChest.GenerateReward("levelChest").Id, parts);
+        Assert.Equal(before + 3, owned());
+
+        // ChestRewardOpenWnd rolls buy_chest and free_chest to show them, and grants once paid.
+        var rolled = new[] { "buy_chest", "free_chest" }.Select(x => DataStorage.GetDropTable(x).GenerateReward()).ToList();
+        Assert.All(rolled, x => Assert.Contains(x.Id, parts));
+        Assert.Equal(before + 3, owned());
+        player.GetRes(ResId.Crystals).Count = DataStorage.Contants.ChestPrice;
+        Assert.True(player.PayRes(ResId.Crystals, DataStorage.Contants.ChestPrice, "chest"));
+        Assert.False(player.PayRes(ResId.Crystals, DataStorage.Contants.ChestPrice, "chest"));
+
+        var shop = DataStorage.GetDropTable("buy_chest").GenerateShopReward("chest");
+        Assert.Contains(shop.Id, parts);
+        Assert.InRange(shop.Count, 2, 4);
+        Assert.Equal(before + 3 + shop.Count, owned());
+
+        // The magic shop's chest item names its table; bought up to its limit.
+        var item = DataStorage.MagicShop.Items.Single(x => !string.IsNullOrEmpty(x.Chest));
+        Assert.Contains(DataStorage.GetDropTable(item.Chest).GenerateReward("magicShopChest").Id, parts);
+        player.IncShopItemCount(item.ReadableId);
+        Assert.Equal(item.Limit, player.GetShopItemCount(item.ReadableId));
     }
 }
