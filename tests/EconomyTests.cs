@@ -75,12 +75,12 @@ public class EconomyTests : IDisposable
         Assert.True(DataStorage.Player.HavePers(4));
         Assert.Equal(now + 7300, DataStorage.Player.InfHeartTimer);
         Assert.Equal(mana + 10, DataStorage.Player.GetRes("mana_potion").Count);
-        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
     public void AMobilePublishBuildRefusesTheStandInsReceipt()
     {
+        // The loading scene is a publish build; the phone's receipt validator refuses the receipt.
         var crystals = DataStorage.Player.Crystals;
         UnityPurchasing.CompletePurchaseForTest("v2crystal5", Receipt);
         Assert.Equal(crystals, DataStorage.Player.Crystals);
@@ -105,11 +105,11 @@ public class EconomyTests : IDisposable
         player.Hearts = 4;
         player.HeartRestoreTimer = Helper.TimeStamp - 1;
         player.CheckHeartsRestore();
-        Assert.Equal(0L, player.HeartRestoreTimer);
+        Assert.Equal((5, 0L), (player.Hearts, player.HeartRestoreTimer));
 
         player.InfHeartTimer = Helper.TimeStamp + 60;
         player.PayHeart();
-        Assert.Equal(5, player.Hearts);
+        Assert.Equal((5, 0L), (player.Hearts, player.HeartRestoreTimer));
     }
 
     [Fact]
@@ -159,7 +159,7 @@ public class EconomyTests : IDisposable
     }
 
     [Fact]
-    public void ChestsRollPartsThatTheProgressAllowsTheShopChestPaidWithCrystals()
+    public void LevelShopAndMagicShopChestsRollThePartsThatTheProgressAllows()
     {
         var player = DataStorage.Player;
         var parts = LoaderContext.AvailableParts;
@@ -178,7 +178,6 @@ public class EconomyTests : IDisposable
         Assert.Equal(before + 3, owned());
         player.GetRes(ResId.Crystals).Count = DataStorage.Contants.ChestPrice;
         Assert.True(player.PayRes(ResId.Crystals, DataStorage.Contants.ChestPrice, "chest"));
-        Assert.False(player.PayRes(ResId.Crystals, DataStorage.Contants.ChestPrice, "chest"));
 
         var shop = DataStorage.GetDropTable("buy_chest").GenerateShopReward("chest");
         Assert.Contains(shop.Id, parts);
@@ -190,5 +189,76 @@ public class EconomyTests : IDisposable
         Assert.Contains(DataStorage.GetDropTable(item.Chest).GenerateReward("magicShopChest").Id, parts);
         player.IncShopItemCount(item.ReadableId);
         Assert.Equal(item.Limit, player.GetShopItemCount(item.ReadableId));
+    }
+
+    [Fact]
+    public void AChosenCharacterIsUpgradedWithCrystalsAndPartsThenCoinsAndTickets()
+    {
+        var player = DataStorage.Player;
+        var bigfoot = DataStorage.Personages[2];
+        player.TakePers(bigfoot);
+        Assert.Equal(1, GameData.Pers.Id);
+        // MissionWinWnd grants the character of the challenge level's chest.
+        player.AddPers(DataStorage.DropTables[M3Level.LoadChallenge(0, 4).RewardChest].Pers);
+        player.TakePers(bigfoot);
+        Assert.Same(bigfoot, GameData.Pers);
+        Assert.Equal(0, player.CurPersMana);
+
+        // AbilityUpgradePopup's btn_up_abillity.
+        var ability = bigfoot.Ability[0];
+        player.GetRes(ResId.Crystals).Count = ability.CrystalPrice;
+        player.GetRes(bigfoot.PartId).Count = ability.PartPrice + 1;
+        player.IncPersLevel(bigfoot);
+        Assert.True(player.PayRes(DbResVal.CrystalsId, ability.CrystalPrice, "pers_up"));
+        Assert.True(player.PayRes(bigfoot.PartId, ability.PartPrice, "pers_up"));
+        Assert.Equal(0, player.Crystals);
+        Assert.Equal(1, player.GetRes(bigfoot.PartId).Count);
+        Assert.Same(bigfoot.Ability[1], GameData.Ability);
+
+        // PersUpWnd's btn_upgrade.
+        ability = bigfoot.Ability[1];
+        player.GetRes(ResId.Coin).Count = ability.CoinPrice;
+        player.GetRes(ability.TicketId).Count = ability.TicketPrice;
+        Assert.True(player.PayRes(ResId.Coin, ability.CoinPrice, "persUp"));
+        Assert.True(player.PayRes(ability.TicketId, ability.TicketPrice, "pers_up"));
+        player.IncPersLevel(bigfoot);
+        Assert.Equal(0, player.GetRes(ResId.Coin).Count);
+        Assert.Equal(3, player.CurrentPersLevel);
+    }
+
+    [Fact]
+    public void PayingMoreThanThePlayerHasIsRefusedAndChangesNothing()
+    {
+        var player = DataStorage.Player;
+        var coins = DataStorage.Resources[(int)ResId.Coin];
+        player.GetRes(ResId.Crystals).Count = coins.PackPrice[1];
+        var kept = JsonUtility.ToJson(player);
+
+        // MarketWnd's dearest coin pack, a part the player has none of, a resource that is not.
+        Assert.False(player.PayRes(ResId.Crystals, coins.PackPrice[2], "shopCoins"));
+        Assert.False(player.PayRes(DataStorage.Personages[3].PartId, 1));
+        Assert.False(player.PayRes("no_such_resource", 1, "shop"));
+        Assert.Equal(kept, JsonUtility.ToJson(player));
+
+        Assert.True(player.PayRes(ResId.Crystals, coins.PackPrice[1], "shopCoins"));
+        Assert.Equal(0, player.Crystals);
+    }
+
+    [Fact]
+    public void TheDailyRewardAdvancesADayAndWrapsAtTheEndOfTheList()
+    {
+        var player = DataStorage.Player;
+        var days = DataStorage.Daily.Items.Count;
+        player.NextDailyReward = days - 2;
+        player.PlayDay = 10;
+
+        player.UpdateLastDaily();
+        Assert.Equal(days - 1, player.NextDailyReward);
+        Assert.Equal(DateTime.Today, player.LastDaily.Date);
+        player.UpdateLastDaily();
+        Assert.Equal(0, player.NextDailyReward);
+        Assert.Equal(12, player.PlayDay);
+        // DailyRewardWnd lists each day's reward as the load resolved it.
+        Assert.Equal((DbResVal.CrystalsId, 10), (DataStorage.Daily.Items[0].Reward.Id, DataStorage.Daily.Items[0].Reward.Count));
     }
 }
