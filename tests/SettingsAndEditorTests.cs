@@ -1,0 +1,80 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsAndEditorTests
+{
+    private static T Add<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go.AddComponent<T>();
+    }
+
+    private static void Press(Component screen, string button)
+    {
+        screen.transform.Find(button).GetComponent<Button>().Press();
+    }
+
+    [Fact]
+    public void LanguageAndSoundChosenInTheWindowsAreSavedAndComeBackWithTheNextLoad()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        // Options set up as DataStorage.Load sets them, under this test's own key; put back below.
+        var loaded = DataStorage.Options;
+        var options = new Options();
+        new Saver(false, "settings_test").AddWanter(options);
+        DataStorage.Options = options;
+        AudioManager.Instance.SetOptions(options);
+        try
+        {
+            // The menu scene's settings window and the language window over it, with the Russian
+            // button's label localized.
+            var manager = new GameObject("menu").AddComponent<ScreenManager>();
+            manager.StartScreen = "settings";
+            var settings = Add<SettingsWnd>(manager, "settings");
+            var txtLang = Add<Text>(settings, "txt_lang");
+            Add<Image>(settings, "ico_flag");
+            Add<Button>(settings, "btn_sound").gameObject.AddComponent<ExToggle>();
+            Add<Button>(settings, "btn_music").gameObject.AddComponent<ExToggle>();
+            foreach (var name in new[] { "btn_fb_login", "btn_fb_logout", "btn_restore purchases", "btn_close" })
+                Add<Button>(settings, name);
+            var lang = Add<LangWnd>(manager, "lang");
+            Add<ScrollRect>(lang, "scroller");
+            var label = Add<Text>(Add<Button>(lang, "btn_ru"), "label");
+            label.gameObject.AddComponent<Localized>().Key = "Russian";
+            EngineLoop.Step();
+
+            Press(settings, "btn_sound");
+            Assert.False(AudioManager.Instance.IsSoundOn());
+            manager.SwitchScreen("lang");
+            Press(lang, "btn_ru");
+            EngineLoop.Step();
+            Assert.Equal("Русский", txtLang.text);
+            Assert.Equal("Русский", label.text);
+            // Closing the settings saves.
+            Press(settings, "btn_close");
+
+            // The next start: a new Lang in English, then the options read back from the save.
+            new Lang().Load();
+            EngineLoop.Step();
+            Assert.Equal("Russian", label.text);
+            var again = new Options();
+            new Saver(false, "settings_test").AddWanter(again);
+            EngineLoop.Step();
+            Assert.Equal(SystemLanguage.Russian, again.CurLang);
+            Assert.Equal(SystemLanguage.Russian, Lang.Instance.CurLang);
+            Assert.Equal("Русский", label.text);
+            Assert.False(again.Sound);
+            Assert.True(again.Music);
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally
+        {
+            DataStorage.Options = loaded;
+            AudioManager.Instance.SetOptions(loaded);
+            Lang.Instance.SetLang(loaded.CurLang);
+        }
+    }
+}
