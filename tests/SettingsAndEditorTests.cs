@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -75,6 +76,36 @@ public class SettingsAndEditorTests
             DataStorage.Options = loaded;
             AudioManager.Instance.SetOptions(loaded);
             Lang.Instance.SetLang(loaded.CurLang);
+        }
+    }
+
+    [Fact]
+    public void ALevelSavedInTheEditorLoadsBackEqualAndNothingIsWrittenOutsideIt()
+    {
+        var dataPath = Application.dataPath;
+        var level = M3Level.Load(0, 3);
+        level.Moves = 7;
+        level.IsTutorial = true;
+        level.Chips[5].Type = M3ChipType.Stone;
+        level.Tasks[1].Value = 4;
+        try
+        {
+            // The editor's Assets folder, where Resources are read from, is a temporary one.
+            Application.dataPath = Sandbox.Reset();
+            level.Save(0, 3);
+            level.SaveChallenge(2, 4);
+            Assert.False(Directory.Exists(Path.Combine(Application.dataPath, "Resources")));
+
+            Application.isEditor = true;
+            level.Save(0, 3);
+            level.SaveChallenge(2, 4);
+            Assert.Equal(JsonUtility.ToJson(level), JsonUtility.ToJson(M3Level.Load(0, 3)));
+            Assert.Equal(JsonUtility.ToJson(level), JsonUtility.ToJson(M3Level.LoadChallenge(2, 4)));
+        }
+        finally
+        {
+            Application.isEditor = false;
+            Application.dataPath = dataPath;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Resources. A TextAsset is read from
-// <AppContext.BaseDirectory>/Resources/<path> with a text extension (.json, .txt, ...) or that exact
+// <Application.dataPath>/Resources/<path> (the build output; a test may move dataPath, as the
+// editor's Assets folder holds Resources) with a text extension (.json, .txt, ...) or that exact
 // name. Anything else (prefabs, sprites, clips) comes back only if the host put it there with the
 // stand-in methods Place(path, asset) or CreatePrefab(path), which are not Unity API; otherwise null.
 // As in Unity, paths ignore letter case.
@@ -78,7 +79,7 @@ namespace UnityEngine
 
         private static TextAsset LoadText(string key)
         {
-            string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+            string root = Path.Combine(Application.dataPath, "Resources");
             string name = Path.GetFileName(key);
             foreach (var ext in TextExtensions)
             {
