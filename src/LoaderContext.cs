@@ -107,6 +107,9 @@ internal class LoaderContext : ScreenManager
         // アナリティクス周り
         AnalyticStorage.Send();
 
+        // Reminders, scheduled again on each pass through the loader (its start clears the timers)
+        LocalNotifHelper.Send();
+
         if (string.IsNullOrEmpty(LoadScene)) LoadScene = "menu";
 
         // 背景画像のロード

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -107,5 +109,17 @@ public class SettingsAndEditorTests
             Application.isEditor = false;
             Application.dataPath = dataPath;
         }
+    }
+
+    [Fact]
+    public void TheStartSchedulesTheRemindersThroughTheNotificationService()
+    {
+        // The loading run's new player has full hearts: no hearts reminder, the daily one and three
+        // back-to-play ones, in the player's language.
+        LoadedGame.EnsureLoaded();
+        var scheduled = NotificationManager.Scheduled;
+        Assert.DoesNotContain(scheduled, n => n.Id == (int) LocalNotifType.Hearts);
+        Assert.Equal(Lang.Get("push_daily_reward_0"), scheduled.Single(n => n.Id == (int) LocalNotifType.Day).Message);
+        Assert.Equal(3, scheduled.Count(n => n.Id == (int) LocalNotifType.Other && n.Delay.TotalHours > 12));
     }
 }
