@@ -10,6 +10,8 @@ namespace match3
 		public M3CellType Type;
 		public string HiddenJson;
 		[NonSerialized] public M3Hidden Hidden;
+		// клетка старого движка на месте этой ячейки
+		[NonSerialized] public Cell DdCell;
 		/// <summary>
 		/// Health counts how many collects still give points; at zero the cell loses its
 		/// parameters.

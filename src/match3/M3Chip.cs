@@ -19,6 +19,8 @@ namespace match3
 
 		[NonSerialized] public long LastDropTime;
 	    [NonSerialized] public int Uid;
+		// фишка старого движка на виде этой фишки
+		[NonSerialized] public Chip DdChip;
 	    /// <summary>
 	    /// Shared counter; every non-empty spawn takes the next uid.
 	    /// </summary>
