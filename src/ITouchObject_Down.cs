@@ -1,0 +1,4 @@
+public interface ITouchObject_Down
+{
+    void OnTouch_Down(TouchObject obj);
+}
