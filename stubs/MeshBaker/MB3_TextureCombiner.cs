@@ -1,0 +1,11 @@
+// Stand-in for MeshBaker's DigitalOpus.MB.Core.MB3_TextureCombiner: only the type and its coroutine
+// result type, which the first commit's MeshBaker interface file names in signatures.
+namespace DigitalOpus.MB.Core
+{
+    public class MB3_TextureCombiner
+    {
+        public class CombineTexturesIntoAtlasesCoroutineResult
+        {
+        }
+    }
+}
