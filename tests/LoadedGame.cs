@@ -29,8 +29,12 @@ internal static class LoadedGame
         Console.SetError(log);
         try
         {
-            LoadingScene.Create();
-            EngineLoop.RunUntil(() => SceneManager.LastRequested != null, 60 * 60);
+            // The start's server commands go to the test's own server, through the setting.
+            using (new TestServer())
+            {
+                LoadingScene.Create();
+                EngineLoop.RunUntil(() => SceneManager.LastRequested != null, 60 * 60);
+            }
         }
         finally
         {
