@@ -47,6 +47,59 @@ public class NetTests
         }
     }
 
+    [Fact]
+    public void GameEventsManagerKeepsTheServersSalesOnceAndThePlayerForgetsEndedOnes()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        var player = DataStorage.Player;
+        var ended = new DbEvent { Type = GameEventType.Sale, EndTime = 1 };
+        using (new TestServer())
+        {
+            var events = new GameObject().AddComponent<GameEventsManager>();
+            events.Load();
+            Assert.True(TestServer.Until(() => events.GetEvents().Count == 3 && events.GetEvents().All(x => x.Icon != null)));
+            Assert.Equal(new[] { Things.Crystals, Things.Hearts, Things.ManaPotions }, events.GetEvents().Select(x => x.Item));
+            // The mana sale has ended: the nearest valid one is the crystal sale.
+            Assert.Equal(Things.Crystals, events.GetNearest().Item);
+
+            player.MarkEventShowed(ended);
+            player.MarkEventShowed(events.GetNearest());
+            events.Load();
+            Assert.True(TestServer.Until(() => !player.IsEventShowed(ended)));
+            Assert.True(player.IsEventShowed(events.GetNearest()));
+            Assert.Equal(3, events.GetEvents().Count);
+        }
+    }
+
+    [Fact]
+    public void SetUserThenAFriendsListGetsThatPlayersLevelBack()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        var player = DataStorage.Player;
+        string vid = player.Vid;
+        try
+        {
+            using (new TestServer())
+            {
+                player.Vid = "friend";
+                var set = new SetUserCmd();
+                set.DoIt();
+                Assert.True(TestServer.Until(() => set.Success));
+
+                player.Vid = "me";
+                FacebookData.LoadUserInfo("friend", null);
+                new FacebookUserData("me", null).LoadFriendsList();
+                Assert.True(TestServer.Until(() => FacebookData.GetUserInfo("friend").Progress == player.Results.Count));
+            }
+        }
+        finally
+        {
+            player.Vid = vid;
+        }
+    }
+
     /// <summary>The loading scene's serialized flag sets LoaderContext.IsPublishBuild at its start.</summary>
     private static void StartLoadingScene(bool publish)
     {
