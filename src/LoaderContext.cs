@@ -79,6 +79,7 @@ internal class LoaderContext : ScreenManager
 
                 // ゲームイベント周り
                 GameEventsManager.Instance.Load();
+                new GetAppDataCmd().DoIt();
 
                 yield return new WaitForSeconds(0.1f);
 

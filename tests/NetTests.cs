@@ -100,6 +100,30 @@ public class NetTests
         }
     }
 
+    [Fact]
+    public void AppDataPutsThePlayerInTheServersDifficultyGroup()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        var player = DataStorage.Player;
+        int kept = player.AB_Difficulty;
+        player.AB_Difficulty = 0;
+        try
+        {
+            using (new TestServer())
+            {
+                new GetAppDataCmd().DoIt();
+                // A device new to the server gets the first group of its data.
+                Assert.True(TestServer.Until(() => player.AB_Difficulty == 1));
+            }
+        }
+        finally
+        {
+            player.AB_Difficulty = kept;
+            DataStorage.ReloadMissions();
+        }
+    }
+
     /// <summary>The loading scene's serialized flag sets LoaderContext.IsPublishBuild at its start.</summary>
     private static void StartLoadingScene(bool publish)
     {
