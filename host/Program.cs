@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -11,7 +12,8 @@ internal static class Program
     private static int Main()
     {
         LoadingScene.Create();
-        if (!EngineLoop.RunUntil(() => SceneManager.LastRequested != null, 60 * 60))
+        // A frame takes its time, as in Unity, so the server's answers come while the scene loads.
+        if (!EngineLoop.RunUntil(() => { Thread.Sleep(16); return SceneManager.LastRequested != null; }, 60 * 60))
         {
             Console.WriteLine("The loading scene asked for no scene.");
             return 1;
@@ -29,6 +31,7 @@ internal static class Program
         Console.WriteLine("crystals: " + DataStorage.Player.Crystals);
         Console.WriteLine("progress: " + LoaderContext.PlayerProgress);
         Console.WriteLine("available parts: " + string.Join(", ", LoaderContext.AvailableParts));
+        Console.WriteLine("sale events: " + GameEventsManager.Instance.GetEvents().Count);
         Console.WriteLine("scene: " + SceneManager.LastRequested);
         return EngineLoop.Errors.Count == 0 ? 0 : 1;
     }
