@@ -79,6 +79,7 @@ internal class LoaderContext : ScreenManager
 
                 // ゲームイベント周り
                 GameEventsManager.Instance.Load();
+                new GetAppDataCmd().DoIt();
 
                 yield return new WaitForSeconds(0.1f);
 
@@ -106,6 +107,9 @@ internal class LoaderContext : ScreenManager
 
         // アナリティクス周り
         AnalyticStorage.Send();
+
+        // Reminders, scheduled again on each pass through the loader (its start clears the timers)
+        LocalNotifHelper.Send();
 
         if (string.IsNullOrEmpty(LoadScene)) LoadScene = "menu";
 
