@@ -15,7 +15,7 @@ internal static class Program
         // A frame takes its time, as in Unity, so the server's answers come while the scene loads.
         if (!EngineLoop.RunUntil(() => { Thread.Sleep(16); return SceneManager.LastRequested != null; }, 60 * 60))
         {
-            Console.WriteLine("The loading scene asked for no scene.");
+            Console.WriteLine("The loading scene asked for no scene; it shows: " + ScreenManager.CurManager.CurScreen.name);
             return 1;
         }
         // The app goes to the background as it ends, as on a phone, and the game saves then.

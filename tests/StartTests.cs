@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartTests
@@ -102,6 +104,51 @@ public class StartTests
         {
             results.Clear();
             results.AddRange(kept);
+        }
+    }
+
+    [Fact]
+    public void PassThroughTheLoaderToTheGameLoadsTheFirstAndTheSecondCharacterWithTheirBacks()
+    {
+        LoadedGame.EnsureLoaded();
+        var player = DataStorage.Player;
+        var kept = new List<PersLevel>(player.Personages);
+        var keptCur = player.CurPers;
+        try
+        {
+            if (!player.HavePers(2))
+                player.AddPers(2);
+            foreach (var persId in new[] { 1, 2 })
+            {
+                player.CurPers = player.Personages.FindIndex(x => x.PersId == persId);
+                Sandbox.Reset();
+                var stderr = Console.Error;
+                var log = new StringWriter();
+                Console.SetError(log);
+                try
+                {
+                    using (new TestServer())
+                    {
+                        // MissionInfoWnd's play button; Unity then loads the loading scene again.
+                        LoaderContext.SwitchScene("game");
+                        LoadingScene.Create();
+                        EngineLoop.RunUntil(() => SceneManager.LastRequested == "game", 600);
+                    }
+                }
+                finally
+                {
+                    Console.SetError(stderr);
+                }
+                Assert.Equal("game", SceneManager.LastRequested);
+                Assert.Equal("", log.ToString());
+            }
+        }
+        finally
+        {
+            player.Personages.Clear();
+            player.Personages.AddRange(kept);
+            player.CurPers = keptCur;
+            LoaderContext.LoadScene = "menu";
         }
     }
 }
