@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -215,15 +216,65 @@ public class EconomyTests : IDisposable
         Assert.Equal(1, player.GetRes(bigfoot.PartId).Count);
         Assert.Same(bigfoot.Ability[1], GameData.Ability);
 
-        // PersUpWnd's btn_upgrade.
+        // PersUpWnd opened with the character's id: each shipped character's ability shows its text.
+        var wnd = PersUpScreen();
+        wnd.SwitchScreen("pers_up  " + bigfoot.Id);
+        var desc = wnd.GetChild<Text>("txt_ability_desc");
+        var descNext = wnd.GetChild<Text>("txt_ability_desc_next");
+        foreach (var id in DataStorage.Personages.Keys)
+        {
+            wnd.SwitchScreen("pers_up  " + id);
+            Assert.DoesNotContain("{", desc.text + descNext.text);
+        }
+
+        // Its btn_upgrade with one coin too few is refused; with enough it pays, levels and redraws.
         ability = bigfoot.Ability[1];
-        player.GetRes(ResId.Coin).Count = ability.CoinPrice;
+        player.GetRes(ResId.Coin).Count = ability.CoinPrice - 1;
         player.GetRes(ability.TicketId).Count = ability.TicketPrice;
-        Assert.True(player.PayRes(ResId.Coin, ability.CoinPrice, "persUp"));
-        Assert.True(player.PayRes(ability.TicketId, ability.TicketPrice, "pers_up"));
-        player.IncPersLevel(bigfoot);
+        wnd.SwitchScreen("pers_up  " + bigfoot.Id);
+        Assert.Equal("Bigfoot, level 2: power 2", desc.text);
+        Assert.Equal("Next level: Bigfoot stomps with power 3.", descNext.text);
+        var kept = JsonUtility.ToJson(player);
+        var upgrade = wnd.GetChild<Button>("btn_upgrade");
+        upgrade.Press();
+        Assert.Equal("no_resources", wnd.Manager.CurScreen.name);
+        Assert.Equal(kept, JsonUtility.ToJson(player));
+
+        wnd.SwitchScreen("pers_up  " + bigfoot.Id);
+        player.GetRes(ResId.Coin).Count = ability.CoinPrice;
+        upgrade.Press();
         Assert.Equal(0, player.GetRes(ResId.Coin).Count);
+        Assert.Equal(0, player.GetRes(ability.TicketId).Count);
         Assert.Equal(3, player.CurrentPersLevel);
+        Assert.Equal("Bigfoot, level 3: power 3", desc.text);
+        Assert.False(upgrade.gameObject.activeSelf);
+    }
+
+    /// <summary>
+    /// PersUpWnd in a screen manager, with the children it and its helper card look up, beside the
+    /// no_resources screen it sends the player to.
+    /// </summary>
+    static PersUpWnd PersUpScreen()
+    {
+        var manager = new GameObject("menu").AddComponent<ScreenManager>();
+        ScreenNavigationTests.Screen<GuiScreen>(manager, "no_resources");
+        var wnd = ScreenNavigationTests.Screen<PersUpWnd>(manager, "pers_up");
+        typeof(PersUpWnd).GetField("_rybpgw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wnd, new Sprite[5]);
+        foreach (var name in new[] { "ability_icon", "progress", "mana_chip", "mana_chip_next", "btn_nocards" })
+            ScreenNavigationTests.Add<Image>(wnd, name);
+        foreach (var name in new[] { "txt_ability_desc", "txt_ability_desc_next", "txt_mana_cost", "txt_mana_cost_next", "txt_price", "txt_nocard_price" })
+            ScreenNavigationTests.Add<Text>(wnd, name);
+        ScreenNavigationTests.Add<NodeStorage>(wnd, "showPlace").Nodes = new GameObject[0];
+        ScreenNavigationTests.Btn(wnd, "btn_upgrade").gameObject.AddComponent<Animatroller>();
+        var helper = new GameObject("helper");
+        helper.transform.SetParent(wnd.transform, false);
+        foreach (var name in new[] { "helper_icon", "glow_max_lvl", "glow_full_exp", "glow_normal", "progress_0", "progress_max_lvl", "progress_full_exp", "progress_exp" })
+            ScreenNavigationTests.Add<Image>(helper.transform, name);
+        foreach (var name in new[] { "txt_name", "txt_cards", "txt_level" })
+            ScreenNavigationTests.Add<Text>(helper.transform, name);
+        helper.AddComponent<PersItem>();
+        EngineLoop.Step();
+        return wnd;
     }
 
     [Fact]

@@ -11,21 +11,21 @@ using Xunit;
 /// </summary>
 public class ScreenNavigationTests
 {
-    private static T Add<T>(Component parent, string name) where T : Component
+    internal static T Add<T>(Component parent, string name) where T : Component
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go.AddComponent<T>();
     }
 
-    private static T Screen<T>(Component parent, string name, bool isBase = false) where T : GuiScreen
+    internal static T Screen<T>(Component parent, string name, bool isBase = false) where T : GuiScreen
     {
         var wnd = Add<T>(parent, name);
         JsonUtility.FromJsonOverwrite("{\"_isBase\":" + (isBase ? "true" : "false") + "}", wnd);
         return wnd;
     }
 
-    private static Button Btn(Component owner, string name, string action = null)
+    internal static Button Btn(Component owner, string name, string action = null)
     {
         var btn = Add<Button>(owner, name);
         if (action != null)
