@@ -493,7 +493,7 @@ class Tutorial : ExtMonoBeh
 	    {
 	        if (DataStorage.Player.HavePers(3))
 	        {
-	            SetDopTutorCompleted(DopTutors.Story7);
+	            SetDopTutorCompleted(DopTutors.Story25);
 	        }
             else if (DataStorage.Player.IsChallengeMissionComplete(1, 5))
 	        {

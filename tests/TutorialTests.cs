@@ -127,6 +127,19 @@ public class TutorialTests : IDisposable
         Tutorial.CheckDopTutorChangePers();
         Tutorial.CheckStory();
         Assert.Equal(DopTutors.Story4, Tutorial.Instance.DopTutor);
+
+        // In challenge 1 of the challenge scene, a player who has character 3 has Story25 done,
+        // and Story7 (mission 29) stays unseen.
+        Tutorial.SetDopTutorCompleted(DopTutors.Story4);
+        DataStorage.Player.AddPers(3);
+        var challengeScene = new GameObject("challenge");
+        challengeScene.SetActive(false);
+        typeof(ScreenManager).GetProperty("CurManager").SetValue(null, challengeScene.AddComponent<ChallengeContext>());
+        ChallengeContext.ChallengeIdx = 1;
+        Tutorial.CheckStory();
+        Assert.True(Tutorial.IsDopTutorComplete(DopTutors.Story25));
+        Assert.False(Tutorial.IsDopTutorComplete(DopTutors.Story7));
+        Assert.False(Tutorial.Instance.HaveDopTutors);
     }
 
     [Fact]
