@@ -32,7 +32,9 @@ public class Match3AbilityTests : IDisposable
         // field view, kept inactive: only its model and touches are used here.
         var prefab = Resources.CreatePrefab("troll_boss");
         var anims = prefab.AddComponent<Animation>();
-        anims.AddClip(new AnimationClip { length = 0.5f }, "ability0");
+        var clip = new AnimationClip { length = 0.5f };
+        clip.AddEvent(new AnimationEvent { time = 0.25f, functionName = "OnAnimationEvent", stringParameter = "onHit" });
+        anims.AddClip(clip, "ability0");
         prefab.AddComponent<PersView>();
         var loader = new GameObject("loader").AddComponent<DataLoader>();
         typeof(DataLoader).GetField("_firstBoss", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, prefab.GetComponent<PersView>());
@@ -59,9 +61,7 @@ public class Match3AbilityTests : IDisposable
         Assert.Equal(0, field.State.Count(p => p.Chip.Bonus == M3ChipBonus.HorBomb));
         // The views have played the queued commands; the boss's clip reaches its hit.
         M3CmdQueue.Clear();
-        EngineLoop.Run(20);
-        boss.GetComponentInChildren<PersView>().OnAnimationEvent("onHit");
-        EngineLoop.Run(60);
+        EngineLoop.Run(80);
 
         Assert.Equal(2, field.State.Count(p => p.Chip.Bonus == M3ChipBonus.HorBomb));
         Assert.True(view.IsTouchesEnabled());

@@ -1,8 +1,11 @@
 // Stand-in for Unity's legacy UnityEngine.Animation: keeps its named clips and which one plays, with a
 // queue; nothing moves. A clip counts as playing for its length (scaled by speed) of game time, then
-// the next queued clip starts; a clip of length zero ends at once, a speed of zero never ends.
+// the next queued clip starts; a clip of length zero ends at once, a speed of zero never ends. Each
+// frame, after Update, a playing clip calls the events whose time it passed (time 0 included) on
+// the object's scripts, as Unity does.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,6 +15,9 @@ namespace UnityEngine
         private List<string> _queue = new List<string>();
         private string _playing;
         private float _startTime;
+        private float _eventTime;
+        private int _plays;
+        private static readonly List<Animation> _sampled = new List<Animation>();
 
         public AnimationClip clip { get; set; }
 
@@ -138,6 +144,58 @@ namespace UnityEngine
             state.time = 0f;
             _playing = state.name;
             _startTime = startTime;
+            _eventTime = -1f;
+            _plays++;
+            if (!_sampled.Contains(this))
+            {
+                _sampled.Add(this);
+            }
+        }
+
+        /// <summary>Called by EngineLoop each frame after Update, as Unity samples its animations.</summary>
+        internal static void SampleAll()
+        {
+            foreach (var anim in _sampled.ToArray())
+            {
+                if (!IsAlive(anim) || anim._playing == null)
+                {
+                    _sampled.Remove(anim);
+                }
+                else if (anim.isActiveAndEnabled)
+                {
+                    anim.Advance();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Calls the events of the playing clip whose time lies after the last call and up to the game
+        /// time until; false when one of them played or stopped a clip.
+        /// </summary>
+        private bool FireEvents(AnimationState state, float until)
+        {
+            if (state.clip == null)
+            {
+                return true;
+            }
+            float clipTime = (until - _startTime) * Mathf.Abs(state.speed);
+            int plays = _plays;
+            foreach (var evt in state.clip.Events.Where(e => e.time > _eventTime && e.time <= clipTime).OrderBy(e => e.time).ToArray())
+            {
+                foreach (var mb in GetComponents<MonoBehaviour>())
+                {
+                    if (!EngineLoop.Send(mb, evt.functionName, evt.stringParameter))
+                    {
+                        EngineLoop.Send(mb, evt.functionName);
+                    }
+                }
+                if (_plays != plays || _playing == null)
+                {
+                    return false;
+                }
+            }
+            _eventTime = clipTime;
+            return true;
         }
 
         private void Advance()
@@ -152,9 +210,14 @@ namespace UnityEngine
                 }
                 if (state.speed == 0f)
                 {
+                    FireEvents(state, Time.time);
                     return;
                 }
                 float end = _startTime + state.length / Mathf.Abs(state.speed);
+                if (!FireEvents(state, Mathf.Min(Time.time, end)))
+                {
+                    continue;
+                }
                 if (Time.time < end)
                 {
                     return;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AnimationEvent: the function a clip would call at a time; never fired.
+// Stand-in for Unity's UnityEngine.AnimationEvent: the function a clip calls at a time (fired by Animation).
 namespace UnityEngine
 {
     public sealed class AnimationEvent

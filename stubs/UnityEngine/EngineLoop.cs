@@ -1,8 +1,8 @@
 // Stand-in for Unity's player loop (not a Unity API): the host and the tests step frames here.
-// Each frame calls Start once, then Update, the coroutines, LateUpdate and the end-of-frame
-// coroutines of active behaviours, then removes what was destroyed. Script exceptions are logged
-// and kept in Errors, as Unity logs them and goes on. ApplicationPause sends OnApplicationPause, as
-// the player does when the app goes to the background.
+// Each frame calls Start once, then Update, the coroutines, the animations' events, LateUpdate and
+// the end-of-frame coroutines of active behaviours, then removes what was destroyed. Script
+// exceptions are logged and kept in Errors, as Unity logs them and goes on. ApplicationPause sends
+// OnApplicationPause, as the player does when the app goes to the background.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -61,6 +61,7 @@ namespace UnityEngine
                 }
             }
             StepCoroutines(false);
+            Animation.SampleAll();
             foreach (var mb in frame)
             {
                 if (Object.IsAlive(mb) && mb.Started && mb.isActiveAndEnabled)
@@ -169,13 +170,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Calls a Unity message (Awake, Start, Update, ...) when the script declares it.</summary>
-        internal static void Send(MonoBehaviour mb, string message, params object[] args)
+        /// <summary>Calls a Unity message (Awake, Start, Update, ...) when the script declares it; false when it does not.</summary>
+        internal static bool Send(MonoBehaviour mb, string message, params object[] args)
         {
             var mi = FindMessage(mb.GetType(), message, Array.ConvertAll(args, a => a.GetType()));
             if (mi == null)
             {
-                return;
+                return false;
             }
             try
             {
@@ -189,6 +190,7 @@ namespace UnityEngine
             {
                 Report(e);
             }
+            return true;
         }
 
         internal static void Awaken(Component c)
