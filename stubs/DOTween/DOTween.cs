@@ -12,8 +12,6 @@ namespace DG.Tweening
     {
         private static readonly DOTween _instance = new DOTween();
         private static bool _initialized;
-
-        internal static bool recycleAllByDefault;
         internal static bool useSafeMode = true;
         internal static LogBehaviour logBehaviour = LogBehaviour.ErrorsOnly;
         internal static Ease defaultEaseType = Ease.OutQuad;
@@ -30,7 +28,6 @@ namespace DG.Tweening
                 _initialized = true;
                 if (recycleAllByDefault.HasValue)
                 {
-                    DOTween.recycleAllByDefault = recycleAllByDefault.Value;
                 }
                 if (useSafeMode.HasValue)
                 {

@@ -1,5 +1,4 @@
 // Stand-in (no SDK counterpart) for the Facebook SDK's failed results: login, Graph and game-request answers with Error set.
-using System.Collections.Generic;
 using System.Text.Json;
 
 namespace Facebook.Unity
@@ -16,24 +15,9 @@ namespace Facebook.Unity
 
         public string RawResult { get; private set; }
 
-        public bool Cancelled
-        {
-            get { return false; }
-        }
-
         public AccessToken AccessToken
         {
             get { return null; }
-        }
-
-        public string RequestID
-        {
-            get { return null; }
-        }
-
-        public IEnumerable<string> To
-        {
-            get { return new string[0]; }
         }
     }
 }

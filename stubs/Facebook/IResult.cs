@@ -8,7 +8,5 @@ namespace Facebook.Unity
 
         /// <summary>The reply as JSON text.</summary>
         string RawResult { get; }
-
-        bool Cancelled { get; }
     }
 }

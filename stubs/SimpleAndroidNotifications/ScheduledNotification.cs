@@ -10,11 +10,7 @@ namespace Assets.SimpleAndroidNotifications
         {
             Id = id;
             Delay = delay;
-            Title = title;
             Message = message;
-            SmallIconColor = smallIconColor;
-            SmallIcon = smallIcon;
-            Silent = silent;
         }
 
         public int Id { get; private set; }
@@ -22,14 +18,6 @@ namespace Assets.SimpleAndroidNotifications
         /// <summary>The delay it was sent with, counted from the Send call.</summary>
         public TimeSpan Delay { get; private set; }
 
-        public string Title { get; private set; }
-
         public string Message { get; private set; }
-
-        public Color SmallIconColor { get; private set; }
-
-        public Enums.NotificationIcon SmallIcon { get; private set; }
-
-        public bool Silent { get; private set; }
     }
 }

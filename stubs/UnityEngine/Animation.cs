@@ -112,7 +112,6 @@ namespace UnityEngine
             foreach (var s in _states)
             {
                 s.enabled = false;
-                s.time = 0f;
             }
             _queue.Clear();
             _playing = null;
@@ -126,7 +125,6 @@ namespace UnityEngine
                 return;
             }
             state.enabled = false;
-            state.time = 0f;
             if (_playing == name)
             {
                 _playing = null;
@@ -141,7 +139,6 @@ namespace UnityEngine
         private void Start(AnimationState state, float startTime)
         {
             state.enabled = true;
-            state.time = 0f;
             _playing = state.name;
             _startTime = startTime;
             _eventTime = -1f;

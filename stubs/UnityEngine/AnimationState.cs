@@ -53,12 +53,6 @@ namespace UnityEngine
             get { return _clip != null ? _clip.length : 0f; }
         }
 
-        public float time
-        {
-            get { return _time; }
-            set { _time = value; }
-        }
-
         public float normalizedTime
         {
             get { return length > 0f ? _time / length : 0f; }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Application: paths, platform flags and the app's identity; the
-// flags are settable so tests can take other paths, OpenURL and Quit are recorded, not carried out.
+// flags are settable so tests can take other paths; OpenURL opens nothing and Quit is recorded.
 using System;
 using System.IO;
 
@@ -52,23 +52,14 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>Stand-in: the last URL the game asked to open.</summary>
-        public static string LastOpenedURL { get; set; }
-
         /// <summary>Stand-in: true once the game called Quit.</summary>
         public static bool QuitRequested { get; set; }
 
         public static void OpenURL(string url)
         {
-            LastOpenedURL = url;
         }
 
         public static void Quit()
-        {
-            QuitRequested = true;
-        }
-
-        public static void Quit(int exitCode)
         {
             QuitRequested = true;
         }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.AssetBundle: bundles cannot be read here, so a bundle holds no
 // assets; loading from a file gives a bundle only when the file exists.
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -13,16 +12,6 @@ namespace UnityEngine
         }
 
         public T LoadAsset<T>(string name) where T : Object
-        {
-            return null;
-        }
-
-        public Object LoadAsset(string name)
-        {
-            return null;
-        }
-
-        public Object LoadAsset(string name, Type type)
         {
             return null;
         }

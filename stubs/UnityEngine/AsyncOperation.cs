@@ -24,8 +24,6 @@ namespace UnityEngine
 
         public float progress { get; internal set; }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         public event Action<AsyncOperation> completed;
 
         internal void Complete()

@@ -3,7 +3,5 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        /// <summary>Seconds; zero unless a test or loader sets it.</summary>
-        public float length { get; internal set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.AudioSource: keeps its clip and settings and whether it was told
-// to play (true after Play until Stop or Pause); no sound is made.
+// to play (true after Play until Stop); no sound is made.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -9,8 +9,6 @@ namespace UnityEngine
         public bool loop { get; set; }
 
         public bool mute { get; set; }
-
-        public float volume { get; set; } = 1f;
 
         public bool isPlaying { get; private set; }
 
@@ -24,20 +22,7 @@ namespace UnityEngine
             Play();
         }
 
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
-
         public void Stop()
-        {
-            isPlaying = false;
-        }
-
-        public void Pause()
         {
             isPlaying = false;
         }

@@ -4,7 +4,5 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public float planeDistance { get; set; } = 100f;
-
-        public int sortingOrder { get; set; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.CanvasRenderer: keeps the colour, mesh, texture and materials
-// set on it; nothing is drawn.
+// Stand-in for Unity's UnityEngine.CanvasRenderer: keeps the materials set on it; nothing is
+// drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,9 +7,6 @@ namespace UnityEngine
     public sealed class CanvasRenderer : Component
     {
         private readonly List<Material> _materials = new List<Material>();
-        private Color _color = Color.white;
-        private Mesh _mesh;
-        private Texture _texture;
 
         public int materialCount
         {
@@ -29,7 +26,6 @@ namespace UnityEngine
 
         public void SetColor(Color color)
         {
-            _color = color;
         }
 
         public void SetMaterial(Material material, int index)
@@ -48,12 +44,10 @@ namespace UnityEngine
 
         public void SetMesh(Mesh mesh)
         {
-            _mesh = mesh;
         }
 
         public void SetTexture(Texture texture)
         {
-            _texture = texture;
         }
     }
 }

@@ -283,14 +283,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopCoroutine(Coroutine co)
-        {
-            if (co != null)
-            {
-                Finish(co);
-            }
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var co in _coroutines.ToArray())

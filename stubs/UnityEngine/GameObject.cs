@@ -144,11 +144,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            return Components.FirstOrDefault(c => type.IsInstanceOfType(c) && Object.IsAlive(c));
-        }
-
         public T[] GetComponents<T>()
         {
             return Components.Where(c => Object.IsAlive(c)).OfType<T>().ToArray();
@@ -199,16 +194,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            var list = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-            {
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
-        }
-
         /// <summary>This object and its descendants, depth first; inactive ones are left out unless asked for.</summary>
         internal IEnumerable<GameObject> Walk(bool includeInactive)
         {
@@ -224,11 +209,6 @@ namespace UnityEngine
                     yield return go;
                 }
             }
-        }
-
-        public static GameObject Find(string name)
-        {
-            return EngineLoop.SceneObjects().FirstOrDefault(go => go.name == name && go.activeInHierarchy);
         }
     }
 }

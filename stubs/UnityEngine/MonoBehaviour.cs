@@ -18,20 +18,5 @@ namespace UnityEngine
         {
             EngineLoop.StopCoroutine(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            EngineLoop.StopCoroutine(routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopAllCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

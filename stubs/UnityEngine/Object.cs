@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Object: names, Unity's null rule for destroyed objects,
 // Instantiate (a copy of the hierarchy and its serialized fields), Destroy and lookups.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,11 +19,6 @@ namespace UnityEngine
         }
 
         public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID()
-        {
-            return _id;
-        }
 
         internal static bool IsAlive(Object o)
         {
@@ -90,19 +84,9 @@ namespace UnityEngine
             return (T)ObjectCloner.Instantiate(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)ObjectCloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)ObjectCloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)ObjectCloner.Instantiate(original, parent, true, position, rotation);
         }
 
         public static void Destroy(Object obj)

@@ -10,8 +10,6 @@ namespace UnityEngine
         private MinMaxGradient _colorOverLifetime = new MinMaxGradient { colorMin = Color.white, colorMax = Color.white };
         private Vector3 _shapeScale = Vector3.one;
 
-        public bool isPlaying { get; private set; }
-
         public MainModule main
         {
             get { return new MainModule(this); }
@@ -31,7 +29,6 @@ namespace UnityEngine
         {
             foreach (var ps in Systems(withChildren))
             {
-                ps.isPlaying = true;
             }
         }
 
@@ -39,7 +36,6 @@ namespace UnityEngine
         {
             foreach (var ps in Systems(withChildren))
             {
-                ps.isPlaying = false;
             }
         }
 

@@ -15,11 +15,6 @@ namespace UnityEngine
         private static JObject _values;
         private static string _loadedFrom;
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
         public static int GetInt(string key, int defaultValue)
         {
             lock (_lock)
@@ -32,25 +27,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Set(key, new JValue(value));
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            lock (_lock)
-            {
-                var token = Values()[key];
-                return token != null && token.Type == JTokenType.Float ? token.Value<float>() : defaultValue;
-            }
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, new JValue((double)value));
         }
 
         public static string GetString(string key)
@@ -70,34 +46,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Set(key, new JValue(value ?? ""));
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (_lock)
-            {
-                return Values()[key] != null;
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (_lock)
-            {
-                if (Values().Remove(key))
-                {
-                    Write();
-                }
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (_lock)
-            {
-                Values().RemoveAll();
-                Write();
-            }
         }
 
         public static void Save()

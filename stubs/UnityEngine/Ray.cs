@@ -24,11 +24,6 @@ namespace UnityEngine
             set { _direction = value.normalized; }
         }
 
-        public Vector3 GetPoint(float distance)
-        {
-            return _origin + _direction * distance;
-        }
-
         public override string ToString()
         {
             return "Origin: " + _origin + ", Dir: " + _direction;

@@ -6,14 +6,8 @@ namespace UnityEngine
         internal RaycastHit(Vector3 point, float distance, Collider collider)
         {
             this.point = point;
-            this.distance = distance;
-            this.collider = collider;
         }
 
         public Vector3 point { get; set; }
-
-        public float distance { get; set; }
-
-        public Collider collider { get; private set; }
     }
 }

@@ -9,14 +9,5 @@ namespace UnityEngine
         public static int height { get; private set; } = 1920;
 
         public static int sleepTimeout { get; set; } = -2;
-
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
     }
 }

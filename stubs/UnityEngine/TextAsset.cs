@@ -27,11 +27,6 @@ namespace UnityEngine
             get { return Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF'); }
         }
 
-        public byte[] bytes
-        {
-            get { return (byte[])_bytes.Clone(); }
-        }
-
         public override string ToString()
         {
             return text;

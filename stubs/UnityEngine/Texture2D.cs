@@ -21,19 +21,9 @@ namespace UnityEngine
             _pixels = new Color[width * height];
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return _pixels[Index(x, y)];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             _pixels[Index(x, y)] = color;
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])_pixels.Clone();
         }
 
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)

@@ -6,9 +6,5 @@ namespace UnityEngine
         public float time { get; set; } = 5f;
 
         public bool emitting { get; set; } = true;
-
-        public void Clear()
-        {
-        }
     }
 }

@@ -35,11 +35,6 @@ namespace UnityEngine
             return Children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent.Children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)

@@ -3,8 +3,6 @@
 // texture is a blank texture of the PNG's size (8x8 otherwise) after a download, null after an error.
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Text;
 using UnityEngine.Networking;
 
 namespace UnityEngine
@@ -19,47 +17,9 @@ namespace UnityEngine
             _request.SendWebRequest();
         }
 
-        public WWW(string url, WWWForm form)
-        {
-            _request = UnityWebRequest.Post(url, form);
-            _request.SendWebRequest();
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null)
-        {
-        }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            _request = new UnityWebRequest(url, postData == null ? UnityWebRequest.kHttpVerbGET : UnityWebRequest.kHttpVerbPOST,
-                new DownloadHandlerBuffer(), postData == null ? null : new UploadHandlerRaw(postData));
-            if (_request.uploadHandler != null)
-            {
-                _request.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            }
-            if (headers != null)
-            {
-                foreach (var header in headers)
-                {
-                    _request.SetRequestHeader(header.Key, header.Value);
-                }
-            }
-            _request.SendWebRequest();
-        }
-
-        public string url
-        {
-            get { return _request.url; }
-        }
-
         public bool isDone
         {
             get { return _request.isDone; }
-        }
-
-        public float progress
-        {
-            get { return _request.downloadProgress; }
         }
 
         /// <summary>Null on success; the network error, or the status line ("404 Not Found") of an HTTP error.</summary>
@@ -84,16 +44,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return (_request.isDone ? _request.downloadHandler.data : null) ?? new byte[0]; }
-        }
-
-        public string text
-        {
-            get { return _request.isDone ? Encoding.UTF8.GetString(bytes) : ""; }
-        }
-
-        public Dictionary<string, string> responseHeaders
-        {
-            get { return _request.GetResponseHeaders() ?? new Dictionary<string, string>(); }
         }
 
         public Texture2D texture

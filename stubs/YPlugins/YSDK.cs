@@ -1,6 +1,5 @@
 // Stand-in for the YPlugins ads wrapper's YSDK: an ad service that initialises but never has an ad loaded.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using YPlugins.Common;
@@ -9,27 +8,13 @@ namespace YPlugins.Core
 {
     public static class YSDK
     {
-        private static readonly List<AdUnitNetwork> _networks = new List<AdUnitNetwork>();
         private static Action<string> _bannerNotifier;
         private static Action<string> _interstitialNotifier;
         private static Action<string> _rewardNotifier;
 
-        /// <summary>Stand-in: true once Init was called.</summary>
-        public static bool IsInitialized { get; private set; }
-
-        /// <summary>Stand-in: true between Start and Stop.</summary>
-        public static bool IsStarted { get; private set; }
-
-        /// <summary>Stand-in: the networks registered with AddNetwork, in order.</summary>
-        public static IReadOnlyList<AdUnitNetwork> Networks
-        {
-            get { return _networks; }
-        }
-
         /// <summary>Always succeeds.</summary>
         public static bool Init(string accountId, bool isDebug)
         {
-            IsInitialized = true;
             return true;
         }
 
@@ -39,10 +24,9 @@ namespace YPlugins.Core
             return new AdUnitData();
         }
 
-        /// <summary>Records the network; no ad is ever requested from it.</summary>
+        /// <summary>No ad is ever requested from the network.</summary>
         public static void AddNetwork(AdUnitNetwork network, string appKey, string banner, string[] interstitial, string[] reward, string native)
         {
-            _networks.Add(network);
         }
 
         /// <summary>Each argument is a notifier's mc_notifier, or null for no notifier.</summary>
@@ -55,12 +39,10 @@ namespace YPlugins.Core
 
         public static void Start()
         {
-            IsStarted = true;
         }
 
         public static void Stop()
         {
-            IsStarted = false;
         }
 
         public static void OnApplicationPause(bool isPause)

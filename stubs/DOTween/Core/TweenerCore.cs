@@ -13,7 +13,6 @@ namespace DG.Tweening.Core
         internal T2 startValue;
         internal T2 endValue;
         internal T2 changeValue;
-        internal TPlugOptions plugOptions;
         private readonly Func<T1, T2> _readStart;
         private readonly Func<T2, T2, bool, T2> _makeChange;
         private readonly Func<T2, T2, float, T1> _evaluate;

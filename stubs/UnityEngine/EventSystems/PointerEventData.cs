@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.EventSystems.PointerEventData: where and with which button a
-// pointer event happened.
+// Stand-in for Unity's UnityEngine.EventSystems.PointerEventData: with which button a pointer event
+// happened.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
@@ -15,14 +15,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public Vector2 position { get; set; }
-
-        public Vector2 pressPosition { get; set; }
-
-        public Vector2 delta { get; set; }
-
         public InputButton button { get; set; }
-
-        public int pointerId { get; set; } = -1;
     }
 }

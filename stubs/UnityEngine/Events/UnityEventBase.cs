@@ -17,20 +17,10 @@ namespace UnityEngine.Events
             }
         }
 
-        internal void RemoveCall(Delegate call)
-        {
-            _calls.RemoveAll(c => c.Equals(call));
-        }
-
         /// <summary>A copy of the listeners, so a listener may add or remove listeners while the event runs.</summary>
         internal Delegate[] PrepareInvoke()
         {
             return _calls.ToArray();
-        }
-
-        public void RemoveAllListeners()
-        {
-            _calls.Clear();
         }
     }
 }

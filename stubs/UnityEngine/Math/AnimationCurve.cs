@@ -21,15 +21,6 @@ namespace UnityEngine
             m_Keys = SortedCopy(keys);
         }
 
-        // A copy, as in Unity: change the array and assign it back to change the curve.
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set { m_Keys = SortedCopy(value); }
-        }
-
-        public int length { get { return m_Keys.Length; } }
-
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Keys;

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Bounds: real maths, no engine.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -20,12 +19,6 @@ namespace UnityEngine
         {
             get { return m_Center; }
             set { m_Center = value; }
-        }
-
-        public Vector3 size
-        {
-            get { return m_Extents * 2f; }
-            set { m_Extents = value * 0.5f; }
         }
 
         public Vector3 extents

@@ -19,23 +19,10 @@ namespace UnityEngine
             m_AlphaKeys = new[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         }
 
-        // Copies, as in Unity: change the array and assign it back to change the gradient.
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = SortColorKeys(value); }
-        }
-
         public GradientAlphaKey[] alphaKeys
         {
             get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
             set { m_AlphaKeys = SortAlphaKeys(value); }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            m_ColorKeys = SortColorKeys(colorKeys);
-            m_AlphaKeys = SortAlphaKeys(alphaKeys);
         }
 
         public Color Evaluate(float time)
@@ -90,16 +77,6 @@ namespace UnityEngine
                 }
             }
             return k[k.Length - 1].alpha;
-        }
-
-        // Stable, so keys at the same time keep their order.
-        static GradientColorKey[] SortColorKeys(GradientColorKey[] keys)
-        {
-            if (keys == null)
-            {
-                return new GradientColorKey[0];
-            }
-            return keys.OrderBy(k => k.time).ToArray();
         }
 
         // Stable, so keys at the same time keep their order.

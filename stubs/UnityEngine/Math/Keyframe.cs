@@ -20,13 +20,5 @@ namespace UnityEngine
             inTangent = 0f;
             outTangent = 0f;
         }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
     }
 }

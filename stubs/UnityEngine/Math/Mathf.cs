@@ -10,11 +10,6 @@ namespace UnityEngine
         public const float Rad2Deg = 1f / Deg2Rad;
         public static readonly float Epsilon = float.Epsilon;
 
-        public static float Sin(float f)
-        {
-            return (float)Math.Sin(f);
-        }
-
         public static float Cos(float f)
         {
             return (float)Math.Cos(f);
@@ -28,11 +23,6 @@ namespace UnityEngine
         public static float Acos(float f)
         {
             return (float)Math.Acos(f);
-        }
-
-        public static float Atan2(float y, float x)
-        {
-            return (float)Math.Atan2(y, x);
         }
 
         public static float Sqrt(float f)

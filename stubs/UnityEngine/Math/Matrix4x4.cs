@@ -25,12 +25,6 @@ namespace UnityEngine
         public float m23;
         public float m33;
 
-        static readonly Matrix4x4 identityMatrix = new Matrix4x4(
-            new Vector4(1f, 0f, 0f, 0f),
-            new Vector4(0f, 1f, 0f, 0f),
-            new Vector4(0f, 0f, 1f, 0f),
-            new Vector4(0f, 0f, 0f, 1f));
-
         public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
         {
             m00 = column0.x;
@@ -50,8 +44,6 @@ namespace UnityEngine
             m32 = column2.w;
             m33 = column3.w;
         }
-
-        public static Matrix4x4 identity { get { return identityMatrix; } }
 
         public float this[int row, int column]
         {
@@ -103,11 +95,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector4 GetColumn(int index)
-        {
-            return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        }
-
         // Rotation of the upper 3x3 part; the columns are normalised first so scale drops out.
         public Quaternion rotation
         {
@@ -118,34 +105,6 @@ namespace UnityEngine
                 Vector3 forward = new Vector3(m02, m12, m22).normalized;
                 return Quaternion.FromAxes(right, up, forward);
             }
-        }
-
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Vector3 right = q * new Vector3(s.x, 0f, 0f);
-            Vector3 up = q * new Vector3(0f, s.y, 0f);
-            Vector3 forward = q * new Vector3(0f, 0f, s.z);
-            return new Matrix4x4(
-                new Vector4(right.x, right.y, right.z, 0f),
-                new Vector4(up.x, up.y, up.z, 0f),
-                new Vector4(forward.x, forward.y, forward.z, 0f),
-                new Vector4(pos.x, pos.y, pos.z, 1f));
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 point)
-        {
-            return new Vector3(
-                m00 * point.x + m01 * point.y + m02 * point.z + m03,
-                m10 * point.x + m11 * point.y + m12 * point.z + m13,
-                m20 * point.x + m21 * point.y + m22 * point.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            return new Vector3(
-                m00 * vector.x + m01 * vector.y + m02 * vector.z,
-                m10 * vector.x + m11 * vector.y + m12 * vector.z,
-                m20 * vector.x + m21 * vector.y + m22 * vector.z);
         }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)

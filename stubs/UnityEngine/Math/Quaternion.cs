@@ -107,11 +107,6 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
 
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            return LookRotation(forward, Vector3.up);
-        }
-
         // The result's z axis points along forward and its y axis as close to upwards as it can;
         // a zero forward gives identity and an upwards parallel to forward a shortest-arc turn.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

@@ -3,9 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-    // A xorshift128 generator with its own state: the same InitState seed always gives the same
-    // sequence. Like Unity's, it is seeded from the clock until InitState is called, and it is
-    // not thread safe.
+    // A xorshift128 generator with its own state, seeded from the clock as Unity's is; it is not
+    // thread safe.
     public static class Random
     {
         [Serializable]
@@ -18,18 +17,6 @@ namespace UnityEngine
         }
 
         static State s_State = Seeded(Environment.TickCount);
-
-        public static void InitState(int seed)
-        {
-            s_State = Seeded(seed);
-        }
-
-        // Saves or restores the position in the sequence.
-        public static State state
-        {
-            get { return s_State; }
-            set { s_State = value; }
-        }
 
         // A float in 0..1, both ends included.
         public static float value

@@ -20,18 +20,6 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public float x
-        {
-            get { return m_XMin; }
-            set { m_XMin = value; }
-        }
-
-        public float y
-        {
-            get { return m_YMin; }
-            set { m_YMin = value; }
-        }
-
         public float width
         {
             get { return m_Width; }
@@ -44,22 +32,10 @@ namespace UnityEngine
             set { m_Height = value; }
         }
 
-        public Vector2 position { get { return new Vector2(m_XMin, m_YMin); } }
-
-        public Vector2 size { get { return new Vector2(m_Width, m_Height); } }
-
-        public Vector2 center { get { return new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f); } }
-
         public float xMin { get { return m_XMin; } }
         public float yMin { get { return m_YMin; } }
         public float xMax { get { return m_XMin + m_Width; } }
         public float yMax { get { return m_YMin + m_Height; } }
-
-        // The minimum edges are inside and the maximum edges outside, as in Unity.
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
 
         // Only x and y count.
         public bool Contains(Vector3 point)

@@ -9,9 +9,6 @@ namespace UnityEngine
     {
         public int x;
         public int y;
-
-        static readonly Vector2Int zeroVector = new Vector2Int(0, 0);
-        static readonly Vector2Int oneVector = new Vector2Int(1, 1);
         static readonly Vector2Int upVector = new Vector2Int(0, 1);
         static readonly Vector2Int downVector = new Vector2Int(0, -1);
         static readonly Vector2Int leftVector = new Vector2Int(-1, 0);
@@ -22,9 +19,6 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
         }
-
-        public static Vector2Int zero { get { return zeroVector; } }
-        public static Vector2Int one { get { return oneVector; } }
         public static Vector2Int up { get { return upVector; } }
         public static Vector2Int down { get { return downVector; } }
         public static Vector2Int left { get { return leftVector; } }

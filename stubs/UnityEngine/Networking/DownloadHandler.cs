@@ -8,8 +8,6 @@ namespace UnityEngine.Networking
     {
         private byte[] _data;
 
-        public bool isDone { get; private set; }
-
         public byte[] data
         {
             get { return GetData(); }
@@ -34,7 +32,6 @@ namespace UnityEngine.Networking
         internal virtual void ReceiveData(byte[] body)
         {
             _data = body ?? new byte[0];
-            isDone = true;
         }
 
         public virtual void Dispose()

@@ -4,17 +4,8 @@ namespace UnityEngine.Networking
 {
     public sealed class DownloadHandlerAssetBundle : DownloadHandler
     {
-        public DownloadHandlerAssetBundle(string url, uint crc)
-        {
-        }
-
         public DownloadHandlerAssetBundle(string url, uint version, uint crc)
         {
-        }
-
-        public AssetBundle assetBundle
-        {
-            get { return null; }
         }
 
         public static AssetBundle GetContent(UnityWebRequest www)

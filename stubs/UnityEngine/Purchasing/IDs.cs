@@ -8,14 +8,6 @@ namespace UnityEngine.Purchasing
     {
         private readonly Dictionary<string, string> _byStore = new Dictionary<string, string>();
 
-        public void Add(string id, params string[] stores)
-        {
-            foreach (var store in stores)
-            {
-                _byStore[store] = id;
-            }
-        }
-
         internal string IdFor(string store)
         {
             string id;

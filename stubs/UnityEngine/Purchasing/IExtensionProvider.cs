@@ -3,6 +3,5 @@ namespace UnityEngine.Purchasing
 {
     public interface IExtensionProvider
     {
-        T GetExtension<T>();
     }
 }

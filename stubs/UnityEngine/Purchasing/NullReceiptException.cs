@@ -5,10 +5,6 @@ namespace UnityEngine.Purchasing
 {
     public class NullReceiptException : Exception
     {
-        public NullReceiptException()
-        {
-        }
-
         public NullReceiptException(string message) : base(message)
         {
         }

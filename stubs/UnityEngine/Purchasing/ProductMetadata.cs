@@ -6,17 +6,11 @@ namespace UnityEngine.Purchasing
         public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
         {
             localizedPriceString = priceString;
-            localizedTitle = title;
-            localizedDescription = description;
             isoCurrencyCode = currencyCode;
             this.localizedPrice = localizedPrice;
         }
 
         public string localizedPriceString { get; private set; }
-
-        public string localizedTitle { get; private set; }
-
-        public string localizedDescription { get; private set; }
 
         public string isoCurrencyCode { get; private set; }
 

@@ -5,10 +5,6 @@ namespace UnityEngine.Purchasing
 {
     public class ReceiptParserException : Exception
     {
-        public ReceiptParserException()
-        {
-        }
-
         public ReceiptParserException(string message) : base(message)
         {
         }

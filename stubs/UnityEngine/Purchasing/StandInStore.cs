@@ -41,24 +41,9 @@ namespace UnityEngine.Purchasing
             InitiatePurchase(product, payload);
         }
 
-        public void InitiatePurchase(Product product)
-        {
-            InitiatePurchase(product, string.Empty);
-        }
-
         public void InitiatePurchase(string productId)
         {
             InitiatePurchase(productId, string.Empty);
-        }
-
-        public void ConfirmPendingPurchase(Product product)
-        {
-        }
-
-        /// <summary>The stand-in store has no store-specific extensions.</summary>
-        public T GetExtension<T>()
-        {
-            return default(T);
         }
     }
 }

@@ -5,10 +5,6 @@ namespace UnityEngine.Purchasing
 {
     public class StoreSubscriptionInfoNotSupportedException : Exception
     {
-        public StoreSubscriptionInfoNotSupportedException()
-        {
-        }
-
         public StoreSubscriptionInfoNotSupportedException(string message) : base(message)
         {
         }

@@ -5,7 +5,6 @@ namespace UnityEngine.Purchasing
 {
     public class SubscriptionInfo
     {
-        private readonly string _productId;
         private readonly DateTime _purchaseDate;
         private readonly SubscriptionPeriod _period;
         private readonly bool _autoRenewing;
@@ -13,22 +12,10 @@ namespace UnityEngine.Purchasing
 
         internal SubscriptionInfo(string productId, DateTime purchaseDate, SubscriptionPeriod period, bool autoRenewing, bool purchased)
         {
-            _productId = productId;
             _purchaseDate = purchaseDate;
             _period = period;
             _autoRenewing = autoRenewing;
             _purchased = purchased;
-        }
-
-        public string getProductId()
-        {
-            return _productId;
-        }
-
-        /// <summary>The original purchase time (UTC).</summary>
-        public DateTime getPurchaseDate()
-        {
-            return _purchaseDate;
         }
 
         /// <summary>
@@ -63,16 +50,6 @@ namespace UnityEngine.Purchasing
         public Result isSubscribed()
         {
             return _purchased && DateTime.UtcNow < getExpireDate() ? Result.True : Result.False;
-        }
-
-        public Result isExpired()
-        {
-            return isSubscribed() == Result.True ? Result.False : Result.True;
-        }
-
-        public Result isAutoRenewing()
-        {
-            return _autoRenewing ? Result.True : Result.False;
         }
     }
 }

@@ -15,11 +15,6 @@ namespace UnityEngine.SceneManagement
             get { return _name; }
         }
 
-        public bool isLoaded
-        {
-            get { return _name != null && SceneManager.IsLoaded(_name); }
-        }
-
         public bool IsValid()
         {
             return _name != null;

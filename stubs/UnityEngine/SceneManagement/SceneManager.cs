@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.SceneManagement.SceneManager. Scenes are not in the repo, so a
-// load only records what was asked for (LastRequested, LastRequestedMode) and keeps the names of the
-// loaded and active scenes; creating the scene's objects is the host's part. SetActiveSceneName and
-// LastRequested's setter are stand-in members for the host, not Unity API.
+// load only records what was asked for (LastRequested) and keeps the names of the loaded and active
+// scenes; creating the scene's objects is the host's part. LastRequested's setter is a stand-in
+// member for the host, not Unity API.
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
@@ -13,22 +13,6 @@ namespace UnityEngine.SceneManagement
 
         /// <summary>Stand-in: the scene the game last asked to load (the host may clear it).</summary>
         public static string LastRequested { get; set; }
-
-        /// <summary>Stand-in: the mode of that request.</summary>
-        public static LoadSceneMode LastRequestedMode { get; private set; }
-
-        public static int sceneCount
-        {
-            get { return _loaded.Count; }
-        }
-
-        /// <summary>Stand-in: the host says this scene is now the only one loaded, and active.</summary>
-        public static void SetActiveSceneName(string name)
-        {
-            _loaded.Clear();
-            _loaded.Add(name);
-            _active = name;
-        }
 
         public static Scene GetActiveScene()
         {
@@ -100,15 +84,9 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation(true);
         }
 
-        internal static bool IsLoaded(string name)
-        {
-            return _loaded.Contains(name);
-        }
-
         private static void Request(string sceneName, LoadSceneMode mode)
         {
             LastRequested = sceneName;
-            LastRequestedMode = mode;
             if (mode == LoadSceneMode.Single)
             {
                 _loaded.Clear();

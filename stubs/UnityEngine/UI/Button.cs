@@ -50,13 +50,9 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            var position = new Vector2(transform.position.x, transform.position.y);
             var eventData = new PointerEventData(EventSystem.current)
             {
-                button = PointerEventData.InputButton.Left,
-                position = position,
-                pressPosition = position,
-                pointerId = 0
+                button = PointerEventData.InputButton.Left
             };
             Deliver(() => OnPointerDown(eventData));
             Deliver(() => OnPointerUp(eventData));

@@ -18,11 +18,6 @@ namespace UnityEngine.UI
             {
             }
 
-            public OptionData(string text)
-            {
-                m_Text = text;
-            }
-
             public string text
             {
                 get { return m_Text; }

@@ -12,9 +12,6 @@ namespace UnityEngine.UI
         private Material m_Material;
         [SerializeField]
         private Color m_Color = Color.white;
-        [SerializeField]
-        private bool m_RaycastTarget = true;
-        private float _canvasAlpha = 1f;
 
         internal override void Attach(GameObject go)
         {
@@ -47,12 +44,6 @@ namespace UnityEngine.UI
             set { m_Material = value; }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
@@ -61,7 +52,6 @@ namespace UnityEngine.UI
         /// <summary>Unity fades the rendered alpha over the duration; here the target alpha is kept at once.</summary>
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
-            _canvasAlpha = alpha;
         }
     }
 }

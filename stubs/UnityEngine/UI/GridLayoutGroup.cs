@@ -29,8 +29,6 @@ namespace UnityEngine.UI
         private Vector2 m_Spacing = Vector2.zero;
         [SerializeField]
         private Constraint m_Constraint = Constraint.Flexible;
-        [SerializeField]
-        private int m_ConstraintCount = 2;
 
         internal override void Attach(GameObject go)
         {
@@ -60,13 +58,6 @@ namespace UnityEngine.UI
         {
             get { return m_Constraint; }
             set { m_Constraint = value; }
-        }
-
-        /// <summary>As in Unity, at least 1.</summary>
-        public int constraintCount
-        {
-            get { return m_ConstraintCount; }
-            set { m_ConstraintCount = Mathf.Max(1, value); }
         }
     }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine.UI
         private FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField]
         private float m_FillAmount = 1f;
-        [SerializeField]
-        private bool m_PreserveAspect;
 
         public Sprite sprite
         {
@@ -39,12 +37,6 @@ namespace UnityEngine.UI
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; }
         }
 
         /// <summary>As in Unity, sizes the rect to the sprite's pixels (at the canvas's 100 reference pixels per unit).</summary>

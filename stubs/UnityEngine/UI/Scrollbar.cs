@@ -18,8 +18,6 @@ namespace UnityEngine.UI
         [SerializeField]
         private float m_Value;
         [SerializeField]
-        private float m_Size = 0.2f;
-        [SerializeField]
         private ScrollEvent m_OnValueChanged = new ScrollEvent();
 
         public float value
@@ -35,12 +33,6 @@ namespace UnityEngine.UI
                 m_Value = newValue;
                 m_OnValueChanged.Invoke(newValue);
             }
-        }
-
-        public float size
-        {
-            get { return m_Size; }
-            set { m_Size = Mathf.Clamp01(value); }
         }
 
         public ScrollEvent onValueChanged

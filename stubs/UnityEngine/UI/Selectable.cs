@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private bool m_Interactable = true;
-        private bool _isPointerInside;
         private bool _isPointerDown;
 
         public bool interactable
@@ -47,7 +46,6 @@ namespace UnityEngine.UI
 
         protected override void OnDisable()
         {
-            _isPointerInside = false;
             _isPointerDown = false;
             base.OnDisable();
         }
@@ -72,12 +70,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
-            _isPointerInside = true;
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            _isPointerInside = false;
         }
     }
 }

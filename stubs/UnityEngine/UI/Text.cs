@@ -5,8 +5,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField]
-        private Font m_Font;
-        [SerializeField]
         private int m_FontSize = 14;
         [SerializeField]
         private TextAnchor m_Alignment = TextAnchor.UpperLeft;
@@ -17,12 +15,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { m_Text = value ?? string.Empty; }
-        }
-
-        public Font font
-        {
-            get { return m_Font; }
-            set { m_Font = value; }
         }
 
         public int fontSize
