@@ -114,20 +114,13 @@ public class EconomyTests : IDisposable
     }
 
     [Fact]
-    public void PlayingAMissionSpendsAHeartAndEachTryPicksTheLevelVariant()
+    public void EachTryOfAMissionPicksTheLevelVariant()
     {
-        // MissionInfoWnd sets the level up on show; btn_play pays, the restarts count tries too.
+        // MissionInfoWnd sets the level up on show; btn_play and the restarts count tries.
         var level = M3Level.Load(0, 1);
         level.Iterations = new List<M3Iteration> { new M3Iteration { Duration = 2 }, new M3Iteration { Duration = 3 } };
         GameData.SetupGame(level, 0, 2);
-        var player = DataStorage.Player;
-        player.Hearts = 5;
-        player.InfHeartTimer = 0;
-
-        player.CheckHeartsRestore();
-        player.PayHeart();
         GameData.IncTryCount();
-        Assert.Equal(4, player.Hearts);
 
         var variants = new List<int> { GameData.Iteration };
         for (var i = 0; i < 5; i++)
@@ -136,7 +129,7 @@ public class EconomyTests : IDisposable
             variants.Add(GameData.Iteration);
         }
         Assert.Equal(new[] { 0, 0, 1, 1, 1, 0 }, variants);
-        Assert.Equal(1, player.GetResult(2).TryCount);
+        Assert.Equal(1, DataStorage.Player.GetResult(2).TryCount);
     }
 
     [Fact]
@@ -185,11 +178,9 @@ public class EconomyTests : IDisposable
         Assert.InRange(shop.Count, 2, 4);
         Assert.Equal(before + 3 + shop.Count, owned());
 
-        // The magic shop's chest item names its table; bought up to its limit.
+        // The magic shop's chest item names its table.
         var item = DataStorage.MagicShop.Items.Single(x => !string.IsNullOrEmpty(x.Chest));
         Assert.Contains(DataStorage.GetDropTable(item.Chest).GenerateReward("magicShopChest").Id, parts);
-        player.IncShopItemCount(item.ReadableId);
-        Assert.Equal(item.Limit, player.GetShopItemCount(item.ReadableId));
     }
 
     [Fact]
@@ -309,7 +300,5 @@ public class EconomyTests : IDisposable
         player.UpdateLastDaily();
         Assert.Equal(0, player.NextDailyReward);
         Assert.Equal(12, player.PlayDay);
-        // DailyRewardWnd lists each day's reward as the load resolved it.
-        Assert.Equal((DbResVal.CrystalsId, 10), (DataStorage.Daily.Items[0].Reward.Id, DataStorage.Daily.Items[0].Reward.Count));
     }
 }

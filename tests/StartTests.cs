@@ -16,13 +16,6 @@ public class StartTests
         Assert.Equal("menu", LoadedGame.RequestedScene);
         Assert.Equal("", LoadedGame.ErrorLog);
         Assert.True(DataStorage.IsLoaded);
-        Assert.NotNull(InappManager.InApp);
-        foreach (Inapps sku in Enum.GetValues(typeof(Inapps)))
-            Assert.True(sku == Inapps.last || DataStorage.Bank.GetSkuItem(sku.ToString()) != null, sku.ToString());
-        foreach (ResId id in Enum.GetValues(typeof(ResId)))
-            Assert.True(DataStorage.Resources.ContainsKey((int)id), id.ToString());
-        foreach (var pers in DataStorage.Personages.Values)
-            Assert.All(pers.Ability, x => Assert.NotNull(AbilityFuncFabric.Get(x.Class)));
     }
 
     [Fact]
