@@ -228,7 +228,7 @@ public class EconomyTests : IDisposable
         var kept = JsonUtility.ToJson(player);
         var upgrade = wnd.GetChild<Button>("btn_upgrade");
         upgrade.Press();
-        Assert.Equal("no_resources", wnd.Manager.CurScreen.name);
+        Assert.Equal(("no_resources", "coin"), (wnd.Manager.CurScreen.name, wnd.Manager.CurScreen.ShowTag));
         Assert.Equal(kept, JsonUtility.ToJson(player));
 
         wnd.SwitchScreen("pers_up  " + bigfoot.Id);
