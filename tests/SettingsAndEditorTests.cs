@@ -4,16 +4,10 @@ using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static ScreenNavigationTests;
 
 public class SettingsAndEditorTests
 {
-    private static T Add<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
     private static void Press(Component screen, string button)
     {
         screen.transform.Find(button).GetComponent<Button>().Press();

@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static ScreenNavigationTests;
 
 /// <summary>
 /// The map scene as a story finds it: the Tutorial object, and a ScreenManager holding the
@@ -27,7 +28,7 @@ public class TutorialTests : IDisposable
 
         var view = new GameObject("head_view");
         view.SetActive(false);
-        var pers = Add<NodeStorage>(view, "Fireball");
+        var pers = Add<NodeStorage>(view.transform, "Fireball");
         pers.Nodes = new[] { new GameObject("Calm") };
         pers.Nodes[0].transform.SetParent(pers.transform);
         view.AddComponent<NodeStorage>().Nodes = new[] { pers.gameObject };
@@ -35,17 +36,17 @@ public class TutorialTests : IDisposable
         var root = new GameObject("menu");
         root.SetActive(false);
         root.AddComponent<ScreenManager>();
-        _wnd = Add<StoryWnd>(root, "talking_head");
+        _wnd = Add<StoryWnd>(root.transform, "talking_head");
         Add<Button>(_wnd, "btn_close");
         foreach (var side in new[] { "pers_left", "pers_right" })
         {
             var head = Add<Transform>(_wnd, side).gameObject;
-            Add<Text>(head, "txt_msg");
-            Add<Animation>(head, "bubble");
-            var icon = Add<PrefabPlace>(head, "icon");
+            Add<Text>(head.transform, "txt_msg");
+            Add<Animation>(head.transform, "bubble");
+            var icon = Add<PrefabPlace>(head.transform, "icon");
             typeof(PrefabPlace).GetField("_prefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(icon, view);
             for (var i = 0; i < 2; i++)
-                JsonUtility.FromJsonOverwrite("{\"_colors\":[{\"r\":1,\"a\":1},{\"g\":1,\"a\":1}]}", Add<ColorStorage>(head, "color"));
+                JsonUtility.FromJsonOverwrite("{\"_colors\":[{\"r\":1,\"a\":1},{\"g\":1,\"a\":1}]}", Add<ColorStorage>(head.transform, "color"));
             head.AddComponent<SpokenHead>();
         }
         // The scene's Tutorial runs no tutor until one is added.
@@ -59,18 +60,6 @@ public class TutorialTests : IDisposable
         // An unknown stage name ends whatever a test left queued in Tutorial's static stages.
         Tutorial.Instance.Jump("_none_");
         PlayerField.SetValue(null, _player);
-    }
-
-    private static T Add<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
-    private static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        return Add<T>(parent.transform, name);
     }
 
     private Text Msg(string side)
