@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class Match3AbilityTests : IDisposable
@@ -15,13 +16,25 @@ public class Match3AbilityTests : IDisposable
     [InlineData("Astrologer0", (int) M3ChipType.SandClock, new[] { 18, 19, 20, 26, 27, 28, 34, 35, 36 })]
     public void EachCharactersFirstAbilityClearsItsShape(string ability, int left, int[] cleared)
     {
-        Match3Scene.Build();
-        var field = Match3Scene.Play(M3Level.Load(0, 0));
+        LoadedGame.EnsureLoaded();
+        var pers = DataStorage.Personages.Values.First(p => p.Ability[0].Class == ability);
+        Match3Scene.Build(pers.Id);
+        var game = Match3Scene.Show(M3Level.Load(0, 0));
+        var field = GameWnd.Field.Field;
         var chips = field.State.Select(p => p.Chip).ToList();
+        GameData.Mana = pers.Ability[0].Cost + 1;
 
-        field.ApplyAbility(ability, 27, 0);
+        // GameWnd's ability button arms it; the press of a tap on its cell applies it and pays
+        // its mana.
+        game.GetChild<Button>("ability0").Press();
+        Input.SetMousePosition(GameWnd.Field.GetCellPos(27));
+        Input.PressMouseButton(0);
+        EngineLoop.Step();
         Assert.Equal(cleared, Enumerable.Range(0, M3Field.Size).Where(i => chips[i].IsEmpty));
-        Assert.Equal((M3ChipType) left, field.Chip(27).Type);
+        // The Astrologer's leaves its sand clock there; the others' cell is refilled from above.
+        Assert.Equal(left == (int) M3ChipType.SandClock, field.Chip(27).Type == M3ChipType.SandClock);
+        Assert.Equal(1, GameData.Mana);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]

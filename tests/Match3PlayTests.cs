@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using match3;
+using UnityEngine;
 using Xunit;
 
 public class Match3PlayTests : IDisposable
@@ -10,28 +11,42 @@ public class Match3PlayTests : IDisposable
     [Fact]
     public void AMatchingSwapCollectsRefillsAndSpendsAMoveAnInvalidOneOrOneWithoutMovesDoesNot()
     {
-        Match3Scene.Build();
-        var field = Match3Scene.Play(M3Level.Load(0, 0), 42);
+        LoadedGame.EnsureLoaded();
+        Match3Scene.Build(1);
+        Match3Scene.Show(M3Level.Load(0, 0));
+        var view = GameWnd.Field;
+        var field = view.Field;
         var moves = GameData.Level.Moves;
 
+        // The board is new each play: a swap that makes one line of three, and so no bonus.
         Match3Helper.FindTips(field);
-        var tips = Match3Helper.Tips.GetTips(0);
-        Assert.True(field.Swap(tips.From, tips.To, View(field, tips.From), View(field, tips.To)));
-        var matched = tips.Combos.GetCombo(0).Places.Select(p => p.Chip).ToList();
-        Match3Scene.Settle(field);
+        var tips = Enumerable.Range(0, Match3Helper.Tips.Count).Select(Match3Helper.Tips.GetTips)
+            .First(t => t.Combos.Count == 1 && t.Combos.GetCombo(0).Places.Count == 3);
+        // The combo's chips on the board as the swap leaves it.
+        var chips = field.State.Select(p => p.Chip).ToArray();
+        (chips[tips.From], chips[tips.To]) = (chips[tips.To], chips[tips.From]);
+        var matched = tips.Combos.GetCombo(0).Places.Select(p => chips[Array.IndexOf(field.State, p)]).ToList();
+        Match3Scene.Drag(view, tips.From, tips.To);
+        Match3Scene.Settle(view);
 
         Assert.All(matched, c => Assert.True(c.IsEmpty && M3Chip.IsColorChip(c.OldType)));
         Assert.All(field.State, p => Assert.False(p.Chip.IsEmpty));
         Assert.Equal(moves - 1, GameData.Level.Moves);
 
         var bad = Enumerable.Range(0, M3Field.Size - 1).First(i => i % M3Field.Width < M3Field.Width - 1 && !field.HaveCombosAfterSwap(i, i + 1));
-        Assert.False(field.Swap(bad, bad + 1, View(field, bad), View(field, bad + 1)));
+        chips = field.State.Select(p => p.Chip).ToArray();
+        Match3Scene.Drag(view, bad, bad + 1);
+        Match3Scene.Settle(view);
+        Assert.Equal(chips, field.State.Select(p => p.Chip));
         Assert.Equal(moves - 1, GameData.Level.Moves);
 
         Match3Helper.FindTips(field);
         tips = Match3Helper.Tips.GetTips(0);
         GameData.Level.Moves = 0;
-        Assert.False(field.Swap(tips.From, tips.To, View(field, tips.From), View(field, tips.To)));
+        Match3Scene.Drag(view, tips.From, tips.To);
+        Match3Scene.Settle(view);
+        Assert.Equal(chips, field.State.Select(p => p.Chip));
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -63,10 +78,5 @@ public class Match3PlayTests : IDisposable
         while (fall.MoveNext()) { }
         Match3Scene.Settle(field);
         Assert.DoesNotContain(field.State, p => p.Chip.Bonus != M3ChipBonus.None);
-    }
-
-    static M3ChipView View(M3Field field, int cell)
-    {
-        return Match3Storage.Instance.GetChip(Match3Storage.Instance.transform, field.Chip(cell));
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The game scene as a level finds it: Match3Storage holding the chip and cell views whose
@@ -19,7 +20,10 @@ internal static class Match3Scene
     private static object _player;
     private static DbPers _pers;
 
-    public static void Build()
+    /// <summary>
+    /// With a character's id, the loaded game's tables stay and a new player plays that character.
+    /// </summary>
+    public static void Build(int pers = 0)
     {
         Sandbox.Reset();
         var storage = new GameObject("match3_storage").AddComponent<Match3Storage>();
@@ -28,6 +32,8 @@ internal static class Match3Scene
         prefabs.SetActive(false);
         prefabs.transform.SetParent(storage.transform);
 
+        // The space cell is the board view's invisible dummy.
+        Add<M3CellView>(storage, "_cells", prefabs, "{}");
         Add<M3CellView>(storage, "_cells", prefabs, "{\"_type\":1}");
         // The empty chip's rules: an annihilated chip takes them.
         Add<M3ChipView>(storage, "_chips", prefabs, "{}");
@@ -41,8 +47,19 @@ internal static class Match3Scene
         // The loaded player and personage, put back by Leave for whatever else runs in this process.
         _player = PlayerField.GetValue(null);
         DataStorage.Personages.TryGetValue(1, out _pers);
-        PlayerField.SetValue(null, new Player { Data = JsonUtility.FromJson<DbPlayer>("{\"Personages\":[{\"PersId\":1,\"Level\":1}],\"StoredMana\":[0]}") });
-        DataStorage.Personages[1] = JsonUtility.FromJson<DbPers>("{\"Id\":1,\"Name\":\"Fireball\"}");
+        if (pers == 0)
+        {
+            PlayerField.SetValue(null, new Player { Data = JsonUtility.FromJson<DbPlayer>("{\"Personages\":[{\"PersId\":1,\"Level\":1}],\"StoredMana\":[0]}") });
+            DataStorage.Personages[1] = JsonUtility.FromJson<DbPers>("{\"Id\":1,\"Name\":\"Fireball\"}");
+        }
+        else
+        {
+            var data = new DbPlayer();
+            data.NewPlayer();
+            data.AddPers(pers);
+            data.TakePers(DataStorage.Personages[pers]);
+            PlayerField.SetValue(null, new Player { Data = data });
+        }
 
         // M3FieldView's Awake.
         FuncFabric.Init();
@@ -70,6 +87,104 @@ internal static class Match3Scene
     }
 
     /// <summary>
+    /// The level screen "game" in its scene's context, with the children GameWnd's OnLoad looks up:
+    /// the board view "field" (100 units a cell at the screen's origin, so with no camera a screen
+    /// point is its local point), the task item, counters, ability buttons and stars, its nodes and
+    /// popups. Build with a character comes first: the ability buttons show its ability.
+    /// </summary>
+    public static GameWnd Screen(ScreenManager manager)
+    {
+        new GameObject("task_storage").AddComponent<Match3TaskStorage>();
+        var wnd = ScreenNavigationTests.Screen<GameWnd>(manager, "game");
+        var field = new GameObject("field", typeof(RectTransform));
+        field.transform.SetParent(wnd.transform, false);
+        new GameObject("clouds", typeof(Clouds)).transform.SetParent(field.transform);
+        // The scene's drop speed for its cell size: 15 cells a second.
+        JsonUtility.FromJsonOverwrite("{\"_maxDropSpeed\":1500}", field.AddComponent<Match3Params>());
+        JsonUtility.FromJsonOverwrite("{\"_cellSize\":100}", field.AddComponent<M3FieldView>());
+        var fields = BindingFlags.NonPublic | BindingFlags.Instance;
+        typeof(GameWnd).GetField("_starsBar", fields).SetValue(wnd, ScreenNavigationTests.Add<Transform>(wnd, "stars_bar").gameObject);
+        typeof(GameWnd).GetField("_black", fields).SetValue(wnd, ScreenNavigationTests.Add<Image>(wnd, "black"));
+
+        TaskItem(wnd);
+        foreach (var name in new[] { "txt_move_val", "txt_score_val" })
+            ScreenNavigationTests.Add<Text>(wnd, name).gameObject.AddComponent<ScoresText>();
+        for (var i = 0; i < 4; i++)
+        {
+            var ability = ScreenNavigationTests.Btn(wnd, "ability" + i);
+            ScreenNavigationTests.Add<Image>(ability, "icon");
+            ability.gameObject.AddComponent<AbilityItem>();
+        }
+        foreach (var name in new[] { "pb_stars", "star0", "star1", "star2" })
+            ScreenNavigationTests.Add<Image>(wnd, name);
+        ScreenNavigationTests.Btn(wnd, "btn_editor");
+        ScreenNavigationTests.Screen<GuiScreen>(wnd, "node_starfall");
+        ScreenNavigationTests.Screen<GuiScreen>(wnd, "node_abillity_miss_click");
+
+        var movesEnded = ScreenNavigationTests.Screen<GameMovesEndedPopup>(wnd, "node_moves_ended");
+        TaskItem(movesEnded);
+        ScreenNavigationTests.Add<Text>(movesEnded, "txt_crystal_price");
+        ScreenNavigationTests.Btn(movesEnded, "btn_yes");
+        ScreenNavigationTests.Btn(movesEnded, "btn_no");
+        var lose = ScreenNavigationTests.Screen<GameLosePopup>(wnd, "node_lose");
+        ScreenNavigationTests.Add<Text>(lose, "txt_level");
+        ScreenNavigationTests.Btn(lose, "btn_restart");
+        ScreenNavigationTests.Btn(lose, "btn_close");
+        var pause = ScreenNavigationTests.Screen<GamePausePopup>(wnd, "node_pause");
+        ScreenNavigationTests.Add<Text>(pause, "txt_level");
+        ScreenNavigationTests.Btn(pause, "btn_sound").gameObject.AddComponent<ExToggle>();
+        ScreenNavigationTests.Btn(pause, "btn_music").gameObject.AddComponent<ExToggle>();
+        return wnd;
+    }
+
+    /// <summary>
+    /// A level played on the level screen: GameData set up as the mission screen does, and the
+    /// screen shown at the context's start.
+    /// </summary>
+    public static GameWnd Show(M3Level level)
+    {
+        var manager = new GameObject("game").AddComponent<ScreenManager>();
+        var wnd = Screen(manager);
+        GameData.SetupGame(level, 0, 1);
+        manager.StartScreen = "game";
+        EngineLoop.Step();
+        return wnd;
+    }
+
+    private static void TaskItem(Component parent)
+    {
+        var item = ScreenNavigationTests.Add<Transform>(parent, "item");
+        ScreenNavigationTests.Add<RectTransform>(item, "icon");
+        ScreenNavigationTests.Add<Text>(item, "txt_task_count").gameObject.AddComponent<ScoresText>();
+        ScreenNavigationTests.Add<Image>(item, "complete");
+        item.gameObject.AddComponent<TaskItem>();
+    }
+
+    /// <summary>
+    /// The player's finger as Input reports it: pressed on one cell, moved onto another and
+    /// released, a frame for each.
+    /// </summary>
+    public static void Drag(M3FieldView view, int from, int to)
+    {
+        Input.SetMousePosition(view.GetCellPos(from));
+        Input.PressMouseButton(0);
+        EngineLoop.Step();
+        Input.SetMousePosition(view.GetCellPos(to));
+        EngineLoop.Step();
+        Input.ReleaseMouseButton(0);
+        EngineLoop.Step();
+    }
+
+    /// <summary>
+    /// Frames run until the board view has played its commands and the field is still.
+    /// </summary>
+    public static void Settle(M3FieldView view)
+    {
+        if (!EngineLoop.RunUntil(() => view.IsStatic() && !view.Field.IsDynamic && !view.Field.HaveWaiters, 1200))
+            throw new System.InvalidOperationException("the board does not settle");
+    }
+
+    /// <summary>
     /// The field updates, as M3FieldView does each frame, until nothing moves and nothing waits.
     /// </summary>
     public static void Settle(M3Field field)
@@ -85,7 +200,7 @@ internal static class Match3Scene
 
     private static void Add<T>(Match3Storage storage, string list, GameObject prefabs, string json) where T : Component
     {
-        var go = new GameObject(typeof(T).Name);
+        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
         go.transform.SetParent(prefabs.transform);
         var view = go.AddComponent<T>();
         JsonUtility.FromJsonOverwrite(json, view);

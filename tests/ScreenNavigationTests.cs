@@ -33,10 +33,14 @@ public class ScreenNavigationTests
         return btn;
     }
 
-    private static ScreenManager Scene()
+    private static T Scene<T>() where T : ScreenManager
     {
         Sandbox.Reset();
-        var manager = new GameObject("menu").AddComponent<ScreenManager>();
+        // The scene's objects are all there when its context wakes.
+        var root = new GameObject("menu");
+        root.SetActive(false);
+        Add<AudioSource>(root.transform, "music");
+        var manager = root.AddComponent<T>();
         manager.StartScreen = "map";
         Screen<GuiScreen>(manager, "map", true);
         Screen<GuiScreen>(manager, "shop", true);
@@ -53,6 +57,7 @@ public class ScreenNavigationTests
         Btn(lose, "btn_close", "_back_");
         Btn(lose, "btn_exit");
         Btn(Screen<GuiScreen>(exit, "node_tips"), "btn_close", "_back_");
+        root.SetActive(true);
         EngineLoop.Step();
         return manager;
     }
@@ -65,7 +70,7 @@ public class ScreenNavigationTests
     [Fact]
     public void ScreensOpenByNameFromTheStartScreenAndButtonsNavigate()
     {
-        var manager = Scene();
+        var manager = Scene<ScreenManager>();
         var map = manager.GetScreen("map");
         var msg = manager.GetScreen("message");
         Assert.True(map.Visible);
@@ -103,7 +108,7 @@ public class ScreenNavigationTests
     [Fact]
     public void NameTagParamGivesAnEmptyTagAndZeroWhereMissing()
     {
-        var manager = Scene();
+        var manager = Scene<ScreenManager>();
         var msg = manager.GetScreen("message");
 
         // MissionPointItem's "level_info  5" form: an empty tag between two spaces.
@@ -119,7 +124,7 @@ public class ScreenNavigationTests
     [Fact]
     public void MoveScreenBackReturnsAlongTheStack()
     {
-        var manager = Scene();
+        var manager = Scene<ScreenManager>();
         var msg = manager.GetScreen("message");
         var load = manager.GetScreen("load_bundle");
         var text = Child(manager, "message/txt_desc").GetComponent<Text>();
@@ -153,7 +158,7 @@ public class ScreenNavigationTests
     [Fact]
     public void NodesOpenFromTheirScreenAndPassTheirButtonsToIt()
     {
-        var manager = Scene();
+        var manager = Scene<ScreenManager>();
         var exit = manager.GetScreen("exit");
         var lose = exit.GetScreenNode("node_lose");
         var tips = exit.GetScreenNode("node_tips");
@@ -182,9 +187,37 @@ public class ScreenNavigationTests
     }
 
     [Fact]
+    public void EscapeInTheMenuGoesBackFromAPopupAndDoesNothingWhileABundleLoads()
+    {
+        LoadedGame.EnsureLoaded();
+        MenuContext.IsFirst = true;
+        var manager = Scene<MenuContext>();
+        manager.SwitchScreen("message message_cage 4");
+        Escape();
+        Assert.Equal("map", manager.CurScreen.name);
+
+        manager.SwitchScreen("load_bundle");
+        Escape();
+        Assert.Equal("load_bundle", manager.CurScreen.name);
+        Assert.True(manager.CurScreen.Visible);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    /// <summary>
+    /// The phone's back key, pressed and released a frame each.
+    /// </summary>
+    private static void Escape()
+    {
+        Input.PressKey(KeyCode.Escape);
+        EngineLoop.Step();
+        Input.ReleaseKey(KeyCode.Escape);
+        EngineLoop.Step();
+    }
+
+    [Fact]
     public void UnknownNamesAndUntouchableObjectsChangeNothing()
     {
-        var manager = Scene();
+        var manager = Scene<ScreenManager>();
         manager.SwitchScreen("message message_cage 4");
         manager.SwitchScreen("nowhere 1");
         Assert.Equal("message", manager.CurScreen.name);

@@ -76,6 +76,34 @@ public class SettingsAndEditorTests
     }
 
     [Fact]
+    public void TheBugReportHandsTheMailAppTheProgressAndLanguage()
+    {
+        LoadedGame.EnsureLoaded();
+        Sandbox.Reset();
+        var progress = DataStorage.Player.Progress;
+        var kept = (progress.LevelId, progress.Stage);
+        (progress.LevelId, progress.Stage) = (12, 3);
+        try
+        {
+            var manager = new GameObject("menu").AddComponent<ScreenManager>();
+            manager.StartScreen = "bug_report";
+            var wnd = Add<BugReportWnd>(manager, "bug_report");
+            Add<Button>(wnd, "btn_report");
+            EngineLoop.Step();
+
+            Press(wnd, "btn_report");
+            var url = Application.LastOpenedURL;
+            Assert.StartsWith("mailto:support@studio.example?subject=MagicBookBugReport&body=", url);
+            Assert.Contains("\nProgress=12.3\n", url);
+            Assert.Contains("\nLang: " + Lang.Instance.CurLang + "\n", url);
+        }
+        finally
+        {
+            (progress.LevelId, progress.Stage) = kept;
+        }
+    }
+
+    [Fact]
     public void ALevelSavedInTheEditorLoadsBackEqualAndNothingIsWrittenOutsideIt()
     {
         var dataPath = Application.dataPath;

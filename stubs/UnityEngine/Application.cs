@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Application: paths, platform flags and the app's identity; the
-// flags are settable so tests can take other paths; OpenURL opens nothing and Quit is recorded.
+// flags are settable so tests can take other paths; OpenURL and Quit are recorded, not carried out.
 using System;
 using System.IO;
 
@@ -55,8 +55,12 @@ namespace UnityEngine
         /// <summary>Stand-in: true once the game called Quit.</summary>
         public static bool QuitRequested { get; set; }
 
+        /// <summary>Stand-in: the last URL that the game handed to OpenURL.</summary>
+        public static string LastOpenedURL { get; set; }
+
         public static void OpenURL(string url)
         {
+            LastOpenedURL = url;
         }
 
         public static void Quit()

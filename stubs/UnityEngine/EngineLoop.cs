@@ -95,7 +95,7 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Destroys every object and coroutine and sets time back to zero.</summary>
+        /// <summary>Destroys every object and coroutine, sets time back to zero and releases the input.</summary>
         public static void Reset()
         {
             foreach (var go in _objects.ToArray())
@@ -113,6 +113,7 @@ namespace UnityEngine
             Errors.Clear();
             _fixedTime = 0f;
             Time.ResetClock();
+            Input.Reset();
         }
 
         internal static void Register(GameObject go)
