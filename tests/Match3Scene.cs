@@ -138,13 +138,14 @@ internal static class Match3Scene
     }
 
     /// <summary>
-    /// A level played on the level screen: GameData set up as the mission screen does, and the
-    /// screen shown at the context's start.
+    /// A level played on the level screen, beside the other screens given: GameData set up as the
+    /// mission screen does, and the screen shown at the context's start.
     /// </summary>
-    public static GameWnd Show(M3Level level)
+    public static GameWnd Show(M3Level level, System.Action<ScreenManager> screens = null)
     {
         var manager = new GameObject("game").AddComponent<ScreenManager>();
         var wnd = Screen(manager);
+        screens?.Invoke(manager);
         GameData.SetupGame(level, 0, 1);
         manager.StartScreen = "game";
         EngineLoop.Step();
