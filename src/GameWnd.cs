@@ -429,6 +429,7 @@ class GameWnd : GuiScreen
 
 	public void ReturnToEditor()
 	{
+		Manager.MoveScreenBack(Manager.GetScreen<match3.M3EditorWnd>().name);
 	}
 
 	public static M3FieldView Field { get { return _field; } }

@@ -30,9 +30,12 @@ internal static class Helper
         get { return (long)(DateTime.Now - Epoch).TotalMilliseconds; }
     }
 
+    /// <summary>
+    /// With no parent given, the copy goes beside its original (a prefab asset's stays at the root).
+    /// </summary>
     public static GameObject Clone(GameObject go, Transform parent)
     {
-        return UnityEngine.Object.Instantiate(go, parent);
+        return UnityEngine.Object.Instantiate(go, parent != null ? parent : go.transform.parent);
     }
 
     /// <summary>

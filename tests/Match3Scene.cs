@@ -42,7 +42,8 @@ internal static class Match3Scene
             Add<M3ChipView>(storage, "_chips", prefabs,
                 "{\"_type\":" + (int) type + ",\"_canMove\":true,\"_canDrop\":true,\"_canBeDestroy\":true,\"_scores\":20,\"_mana\":1}");
         }
-        Add<M3SandClockView>(storage, "_chips", prefabs, "{\"_type\":" + (int) M3ChipType.SandClock + ",\"_canDrop\":true,\"_canBeDestroy\":true}");
+        var sandClock = Add<M3SandClockView>(storage, "_chips", prefabs, "{\"_type\":" + (int) M3ChipType.SandClock + ",\"_canDrop\":true,\"_canBeDestroy\":true}");
+        ScreenNavigationTests.Add<Text>(sandClock, "txt_val");
 
         // The loaded player and personage, put back by Leave for whatever else runs in this process.
         _player = PlayerField.GetValue(null);
@@ -88,20 +89,15 @@ internal static class Match3Scene
 
     /// <summary>
     /// The level screen "game" in its scene's context, with the children GameWnd's OnLoad looks up:
-    /// the board view "field" (100 units a cell at the screen's origin, so with no camera a screen
-    /// point is its local point), the task item, counters, ability buttons and stars, its nodes and
+    /// the board view (at the screen's origin, so with no camera a screen point is its local
+    /// point), the task item, counters, ability buttons and stars, its nodes and
     /// popups. Build with a character comes first: the ability buttons show its ability.
     /// </summary>
     public static GameWnd Screen(ScreenManager manager)
     {
         new GameObject("task_storage").AddComponent<Match3TaskStorage>();
         var wnd = ScreenNavigationTests.Screen<GameWnd>(manager, "game");
-        var field = new GameObject("field", typeof(RectTransform));
-        field.transform.SetParent(wnd.transform, false);
-        new GameObject("clouds", typeof(Clouds)).transform.SetParent(field.transform);
-        // The scene's drop speed for its cell size: 15 cells a second.
-        JsonUtility.FromJsonOverwrite("{\"_maxDropSpeed\":1500}", field.AddComponent<Match3Params>());
-        JsonUtility.FromJsonOverwrite("{\"_cellSize\":100}", field.AddComponent<M3FieldView>());
+        FieldView(wnd);
         var fields = BindingFlags.NonPublic | BindingFlags.Instance;
         typeof(GameWnd).GetField("_starsBar", fields).SetValue(wnd, ScreenNavigationTests.Add<Transform>(wnd, "stars_bar").gameObject);
         typeof(GameWnd).GetField("_black", fields).SetValue(wnd, ScreenNavigationTests.Add<Image>(wnd, "black"));
@@ -135,6 +131,21 @@ internal static class Match3Scene
         ScreenNavigationTests.Btn(pause, "btn_sound").gameObject.AddComponent<ExToggle>();
         ScreenNavigationTests.Btn(pause, "btn_music").gameObject.AddComponent<ExToggle>();
         return wnd;
+    }
+
+    /// <summary>
+    /// The board view "field" with its clouds, 100 units a cell at its screen's origin.
+    /// </summary>
+    public static M3FieldView FieldView(Component screen)
+    {
+        var field = new GameObject("field", typeof(RectTransform));
+        field.transform.SetParent(screen.transform, false);
+        new GameObject("clouds", typeof(Clouds)).transform.SetParent(field.transform);
+        // The scene's drop speed for its cell size: 15 cells a second.
+        JsonUtility.FromJsonOverwrite("{\"_maxDropSpeed\":1500}", field.AddComponent<Match3Params>());
+        var view = field.AddComponent<M3FieldView>();
+        JsonUtility.FromJsonOverwrite("{\"_cellSize\":100}", view);
+        return view;
     }
 
     /// <summary>
@@ -199,12 +210,13 @@ internal static class Match3Scene
         throw new System.InvalidOperationException("the field does not settle");
     }
 
-    private static void Add<T>(Match3Storage storage, string list, GameObject prefabs, string json) where T : Component
+    private static T Add<T>(Match3Storage storage, string list, GameObject prefabs, string json) where T : Component
     {
         var go = new GameObject(typeof(T).Name, typeof(RectTransform));
         go.transform.SetParent(prefabs.transform);
         var view = go.AddComponent<T>();
         JsonUtility.FromJsonOverwrite(json, view);
         ((IList) typeof(Match3Storage).GetField(list, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(storage)).Add(view);
+        return view;
     }
 }

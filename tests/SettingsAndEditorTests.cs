@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.UI;
@@ -131,6 +132,103 @@ public class SettingsAndEditorTests
             Application.isEditor = false;
             Application.dataPath = dataPath;
         }
+    }
+
+    [Fact]
+    public void TheEditorsPlayTestPlaysItsLevelOnTheGameScreenAndComesBackToIt()
+    {
+        LoadedGame.EnsureLoaded();
+        Match3Scene.Build(1);
+        Application.isEditor = true;
+        try
+        {
+            // The editor scene: its context with the hidden camera, the editor screen and the
+            // level screen.
+            var root = new GameObject("m3editor");
+            root.SetActive(false);
+            var context = root.AddComponent<M3EditorContext>();
+            typeof(M3EditorContext).GetField("_hiddenCamera", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(context, Add<HiddenCamera>(context, "hidden_camera"));
+            context.StartScreen = "editor";
+            var editor = EditorScreen(context);
+            var game = Match3Scene.Screen(context);
+            root.SetActive(true);
+            EngineLoop.Step();
+            Assert.Same(editor, context.CurScreen);
+            var level = editor.GetLevelId();
+
+            Press(editor, "btn_play");
+            Assert.Same(game, context.CurScreen);
+            Assert.False(editor.Visible);
+            var edited = editor.GetLevel();
+            Assert.Equal((level, edited.Moves, edited.Star3), (GameData.LevelId, GameData.Level.Moves, GameData.Level.Star3));
+            EngineLoop.Run(60);
+            // The task slots cloned on load sit beside the first, in the level screen.
+            Assert.Equal(3, game.GetComponentsInChildren<TaskItem>(true).Count(x => x.transform.parent == game.transform));
+
+            Press(game, "btn_editor");
+            Assert.Same(editor, context.CurScreen);
+            Assert.True(editor.Visible);
+            Assert.False(game.Visible);
+            Assert.Equal(level, editor.GetLevelId());
+            EngineLoop.Run(2);
+            Assert.Empty(EngineLoop.Errors);
+        }
+        finally
+        {
+            Application.isEditor = false;
+            Match3Scene.Leave();
+        }
+    }
+
+    /// <summary>
+    /// M3EditorWnd with the children its OnLoad, first show and Update look up: its board view, the
+    /// chapter list that opens the last level, the level list, the task, value and layer fields, the
+    /// cell, chip and bonus palettes, and the iteration and bot nodes.
+    /// </summary>
+    private static match3.M3EditorWnd EditorScreen(ScreenManager manager)
+    {
+        var editor = Screen<match3.M3EditorWnd>(manager, "editor");
+        Match3Scene.FieldView(editor);
+        var chapters = Screen<M3EditorChaptersNode>(editor, "chapters");
+        foreach (var name in new[] { "item", "item_challenge" })
+        {
+            var item = Add<Transform>(chapters, name);
+            Add<Text>(item, "txt_num");
+            Add<Toggle>(item, "toggle");
+            item.gameObject.AddComponent<M3EditorChapterItem>();
+        }
+        Screen<M3EditorIterNode>(editor, "iterations");
+        Screen<M3EditorBotNode>(editor, "bot");
+        var sample = Add<Button>(editor, "sample");
+        Add<Text>(sample, "Text");
+        Add<Image>(sample, "sel");
+        sample.gameObject.AddComponent<M3EditorLevelItem>();
+        var props = Add<Transform>(editor, "item_props");
+        foreach (var name in new[] { "cells", "chips", "bonuses" })
+        {
+            var pack = Add<Transform>(props, name);
+            Add<ToggleGroup>(pack, "group");
+            var item = Add<Toggle>(pack, "item");
+            Add<Image>(item, "icon");
+            item.gameObject.AddComponent<M3EditorChipItem>();
+            pack.gameObject.AddComponent<M3EditorChipsPack>();
+        }
+        props.gameObject.AddComponent<M3EditorItemProps>();
+        foreach (var name in new[] { "task_item0", "task_item1", "task_item2" })
+            Add<M3EditorTaskItem>(editor, name);
+        foreach (var name in new[] { "task_value0", "task_value1", "task_value2", "edit_move", "star0", "star1", "star2", "edit_challenge" })
+            Add<InputField>(editor, name);
+        foreach (var name in new[] { "level_difficulty", "reward" })
+            Add<Dropdown>(editor, name);
+        foreach (var name in new[] { "num_book", "txt_desc", "txt_iteration_count" })
+            Add<Text>(editor, name);
+        Add<Button>(editor, "btn_tutorial").gameObject.AddComponent<ExToggle>();
+        for (var i = 1; i <= 5; i++)
+            Add<Toggle>(editor, "layer" + i);
+        Add<Image>(editor, "boss_icon");
+        Add<Button>(editor, "btn_play");
+        return editor;
     }
 
     [Fact]
