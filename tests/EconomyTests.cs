@@ -29,7 +29,7 @@ public class EconomyTests : IDisposable
         Application.isMobilePlatform = true;
     }
 
-    static DbPlayer Saved()
+    internal static DbPlayer Saved()
     {
         var data = JSON.Parse(PlayerPrefs.GetString("optionsp"))["player"].GetKey("data", "");
         return JsonUtility.FromJson<DbPlayer>(data);
