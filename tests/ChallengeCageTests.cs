@@ -13,9 +13,7 @@ using static ScreenNavigationTests;
 /// </summary>
 public class ChallengeCageTests : IDisposable
 {
-    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
-    private readonly Player _player;
-    private readonly DbPlayer _kept;
+    private readonly IDisposable _player;
     private readonly int _challengeIdx;
     private readonly int _levelId;
 
@@ -23,12 +21,9 @@ public class ChallengeCageTests : IDisposable
     {
         LoadedGame.EnsureLoaded();
         Sandbox.Reset();
-        _player = (Player) PlayerField.GetValue(null);
-        _kept = _player.Data;
-        _player.Data = new DbPlayer();
-        _player.Data.NewPlayer();
+        _player = LoadedGame.NewPlayer();
         // A player who reaches a challenge has seen the tutorials that the map's checks would start.
-        _player.Data.DopTutor = -1;
+        DataStorage.Player.DopTutor = -1;
         _challengeIdx = ChallengeContext.ChallengeIdx;
         _levelId = GameData.LevelId;
         ChallengeContext.ChallengeIdx = 0;
@@ -36,7 +31,7 @@ public class ChallengeCageTests : IDisposable
 
     public void Dispose()
     {
-        _player.Data = _kept;
+        _player.Dispose();
         ChallengeContext.ChallengeIdx = _challengeIdx;
         GameData.LevelId = _levelId;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -9,6 +10,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 internal static class LoadedGame
 {
+    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
     private static bool _ran;
 
     /// <summary>The scene the loading scene asked for; null when it asked for none.</summary>
@@ -42,5 +44,34 @@ internal static class LoadedGame
         }
         RequestedScene = SceneManager.LastRequested;
         ErrorLog = log.ToString();
+    }
+
+    /// <summary>
+    /// The loaded player starts over as a new player, still the one the saver saves; disposing the
+    /// result puts the old data back.
+    /// </summary>
+    public static IDisposable NewPlayer()
+    {
+        EnsureLoaded();
+        var player = (Player) PlayerField.GetValue(null);
+        var kept = player.Data;
+        player.Data = new DbPlayer();
+        player.Data.NewPlayer();
+        return new PutBack(() => player.Data = kept);
+    }
+
+    private sealed class PutBack : IDisposable
+    {
+        private readonly Action _undo;
+
+        public PutBack(Action undo)
+        {
+            _undo = undo;
+        }
+
+        public void Dispose()
+        {
+            _undo();
+        }
     }
 }

@@ -17,10 +17,9 @@ using static ScreenNavigationTests;
 /// </summary>
 public class MenuSceneTests : IDisposable
 {
-    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
     private static readonly PropertyInfo PublishBuild = typeof(LoaderContext).GetProperty(nameof(LoaderContext.IsPublishBuild));
     private static readonly string[] DebugButtons = { "reset", "complete", "cache", "challenge", "parts", "pers" };
-    private readonly object _player;
+    private readonly IDisposable _player;
     private readonly bool _publish;
     private readonly bool _isFirst;
     private readonly List<int> _parts;
@@ -29,22 +28,19 @@ public class MenuSceneTests : IDisposable
     public MenuSceneTests()
     {
         LoadedGame.EnsureLoaded();
-        _player = PlayerField.GetValue(null);
         _publish = LoaderContext.IsPublishBuild;
         _isFirst = MenuContext.IsFirst;
         _parts = new List<int>(LoaderContext.AvailableParts);
         _progress = LoaderContext.PlayerProgress;
         Sandbox.Reset();
-        var player = new Player { Data = new DbPlayer() };
-        player.Data.NewPlayer();
-        PlayerField.SetValue(null, player);
+        _player = LoadedGame.NewPlayer();
         // The game's first menu of this run.
         MenuContext.IsFirst = true;
     }
 
     public void Dispose()
     {
-        PlayerField.SetValue(null, _player);
+        _player.Dispose();
         PublishBuild.SetValue(null, _publish);
         MenuContext.IsFirst = _isFirst;
         LoaderContext.AvailableParts.Clear();

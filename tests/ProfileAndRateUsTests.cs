@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -12,9 +11,7 @@ using static ScreenNavigationTests;
 /// </summary>
 public class ProfileAndRateUsTests : IDisposable
 {
-    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
-    private readonly Player _player;
-    private readonly DbPlayer _kept;
+    private readonly IDisposable _player;
     private readonly (string, string, string) _scenesAndUrl;
 
     public ProfileAndRateUsTests()
@@ -22,15 +19,12 @@ public class ProfileAndRateUsTests : IDisposable
         LoadedGame.EnsureLoaded();
         Sandbox.Reset();
         _scenesAndUrl = (LoaderContext.LoadScene, SceneManager.LastRequested, Application.LastOpenedURL);
-        _player = (Player) PlayerField.GetValue(null);
-        _kept = _player.Data;
-        _player.Data = new DbPlayer();
-        _player.Data.NewPlayer();
+        _player = LoadedGame.NewPlayer();
     }
 
     public void Dispose()
     {
-        _player.Data = _kept;
+        _player.Dispose();
         (LoaderContext.LoadScene, SceneManager.LastRequested, Application.LastOpenedURL) = _scenesAndUrl;
     }
 

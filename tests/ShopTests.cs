@@ -15,8 +15,7 @@ using static ScreenNavigationTests;
 public class ShopTests : IDisposable
 {
     private const BindingFlags Fields = BindingFlags.NonPublic | BindingFlags.Instance;
-    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
-    private readonly object _player;
+    private readonly IDisposable _player;
     private readonly string _scene = SceneManager.GetActiveScene().name;
     private readonly string _requested = SceneManager.LastRequested;
     private readonly MenuContext _manager;
@@ -26,10 +25,7 @@ public class ShopTests : IDisposable
     {
         LoadedGame.EnsureLoaded();
         Sandbox.Reset();
-        _player = PlayerField.GetValue(null);
-        var player = new Player { Data = new DbPlayer() };
-        player.Data.NewPlayer();
-        PlayerField.SetValue(null, player);
+        _player = LoadedGame.NewPlayer();
         _coins = DataStorage.Resources[(int)ResId.Coin];
         // The market asks which scene it is in; whatever ran before, this is the menu's.
         SceneManager.LoadScene("menu");
@@ -59,7 +55,7 @@ public class ShopTests : IDisposable
     public void Dispose()
     {
         MenuContext.IsFirst = true;
-        PlayerField.SetValue(null, _player);
+        _player.Dispose();
         SceneManager.LoadScene(_scene);
         SceneManager.LastRequested = _requested;
     }

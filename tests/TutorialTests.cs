@@ -12,19 +12,15 @@ using static ScreenNavigationTests;
 /// </summary>
 public class TutorialTests : IDisposable
 {
-    private static readonly FieldInfo PlayerField = typeof(DataStorage).GetField("_player", BindingFlags.NonPublic | BindingFlags.Static);
-    private readonly object _player;
+    private readonly IDisposable _player;
     private StoryWnd _wnd;
 
     public TutorialTests()
     {
         LoadedGame.EnsureLoaded();
         Sandbox.Reset();
-        _player = PlayerField.GetValue(null);
-        var player = new Player { Data = new DbPlayer() };
-        player.Data.NewPlayer();
-        player.Data.Name = "Ann";
-        PlayerField.SetValue(null, player);
+        _player = LoadedGame.NewPlayer();
+        DataStorage.Player.Name = "Ann";
 
         var view = new GameObject("head_view");
         view.SetActive(false);
@@ -59,7 +55,7 @@ public class TutorialTests : IDisposable
     {
         // An unknown stage name ends whatever a test left queued in Tutorial's static stages.
         Tutorial.Instance.Jump("_none_");
-        PlayerField.SetValue(null, _player);
+        _player.Dispose();
     }
 
     private Text Msg(string side)
