@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -36,10 +35,6 @@ public class ChallengeCageTests : IDisposable
         GameData.LevelId = _levelId;
     }
 
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    }
 
     /// <summary>A part of a prefab: not in the scene, and not awake until cloned.</summary>
     private static T Part<T>(Component parent, string name) where T : Component

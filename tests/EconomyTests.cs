@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
@@ -250,7 +249,7 @@ public class EconomyTests : IDisposable
         var manager = new GameObject("menu").AddComponent<ScreenManager>();
         ScreenNavigationTests.Screen<GuiScreen>(manager, "no_resources");
         var wnd = ScreenNavigationTests.Screen<PersUpWnd>(manager, "pers_up");
-        typeof(PersUpWnd).GetField("_rybpgw", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(wnd, new Sprite[5]);
+        ScreenNavigationTests.Set(wnd, "_rybpgw", new Sprite[5]);
         foreach (var name in new[] { "ability_icon", "progress", "mana_chip", "mana_chip_next", "btn_nocards" })
             ScreenNavigationTests.Add<Image>(wnd, name);
         foreach (var name in new[] { "txt_ability_desc", "txt_ability_desc_next", "txt_mana_cost", "txt_mana_cost_next", "txt_price", "txt_nocard_price" })

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -50,7 +49,7 @@ public class Match3AbilityTests : IDisposable
         anims.AddClip(clip, "ability0");
         prefab.AddComponent<PersView>();
         var loader = new GameObject("loader").AddComponent<DataLoader>();
-        typeof(DataLoader).GetField("_firstBoss", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, prefab.GetComponent<PersView>());
+        ScreenNavigationTests.Set(loader, "_firstBoss", prefab.GetComponent<PersView>());
         var boss = new GameObject("boss").AddComponent<BossController>();
         var screen = new GameObject("field");
         new GameObject("clouds", typeof(Clouds)).transform.SetParent(screen.transform);

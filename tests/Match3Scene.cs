@@ -98,9 +98,8 @@ internal static class Match3Scene
         new GameObject("task_storage").AddComponent<Match3TaskStorage>();
         var wnd = ScreenNavigationTests.Screen<GameWnd>(manager, "game");
         FieldView(wnd);
-        var fields = BindingFlags.NonPublic | BindingFlags.Instance;
-        typeof(GameWnd).GetField("_starsBar", fields).SetValue(wnd, ScreenNavigationTests.Add<Transform>(wnd, "stars_bar").gameObject);
-        typeof(GameWnd).GetField("_black", fields).SetValue(wnd, ScreenNavigationTests.Add<Image>(wnd, "black"));
+        ScreenNavigationTests.Set(wnd, "_starsBar", ScreenNavigationTests.Add<Transform>(wnd, "stars_bar").gameObject);
+        ScreenNavigationTests.Set(wnd, "_black", ScreenNavigationTests.Add<Image>(wnd, "black"));
 
         TaskItem(wnd);
         foreach (var name in new[] { "txt_move_val", "txt_score_val" })

@@ -107,10 +107,6 @@ public class MenuSceneTests : IDisposable
         return menu;
     }
 
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
 
     private static GameObject Child(Component owner, string path)
     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -23,6 +24,14 @@ public class ScreenNavigationTests
         var wnd = Add<T>(parent, name);
         JsonUtility.FromJsonOverwrite("{\"_isBase\":" + (isBase ? "true" : "false") + "}", wnd);
         return wnd;
+    }
+
+    /// <summary>
+    /// A serialized field of a scene object, set as the scene sets it.
+    /// </summary>
+    internal static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 
     internal static Button Btn(Component owner, string name, string action = null)

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.UI;
@@ -147,8 +146,7 @@ public class SettingsAndEditorTests
             var root = new GameObject("m3editor");
             root.SetActive(false);
             var context = root.AddComponent<M3EditorContext>();
-            typeof(M3EditorContext).GetField("_hiddenCamera", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(context, Add<HiddenCamera>(context, "hidden_camera"));
+            Set(context, "_hiddenCamera", Add<HiddenCamera>(context, "hidden_camera"));
             context.StartScreen = "editor";
             var editor = EditorScreen(context);
             var game = Match3Scene.Screen(context);

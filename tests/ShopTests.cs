@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,7 +13,6 @@ using static ScreenNavigationTests;
 /// </summary>
 public class ShopTests : IDisposable
 {
-    private const BindingFlags Fields = BindingFlags.NonPublic | BindingFlags.Instance;
     private readonly IDisposable _player;
     private readonly string _scene = SceneManager.GetActiveScene().name;
     private readonly string _requested = SceneManager.LastRequested;
@@ -44,8 +42,8 @@ public class ShopTests : IDisposable
         book.gameObject.SetActive(false);
         var pages = book.gameObject.AddComponent<Book>();
         pages.bookPages = new[] { Add<Page>(book, "page") };
-        typeof(BookView).GetField("_book", Fields).SetValue(book, pages);
-        typeof(MenuContext).GetField("_book", Fields).SetValue(_manager, book);
+        Set(book, "_book", pages);
+        Set(_manager, "_book", book);
         // The first menu of the run: the context does not open the book.
         MenuContext.IsFirst = true;
         root.SetActive(true);
@@ -181,7 +179,7 @@ public class ShopTests : IDisposable
     {
         var wnd = Screen<BuyHeartsWnd>(_manager, "buy_heart");
         var buy = Btn(wnd, "item_buy");
-        typeof(BuyHeartsWnd).GetField("_buyHeartsItem", Fields).SetValue(wnd, buy.gameObject);
+        Set(wnd, "_buyHeartsItem", buy.gameObject);
         Timer(wnd, "txt_heart_time_limit0");
         Timer(wnd, "txt_heart_time_limit1");
         Add<Text>(wnd, "txt_heart_count");
@@ -203,7 +201,7 @@ public class ShopTests : IDisposable
         Counter<HeartResItem>(wnd, "btn_heart");
         var scroller = Add<ScrollRect>(wnd, "scroller");
         scroller.content = Add<RectTransform>(scroller, "content");
-        typeof(MarketWnd).GetField("_portraitContent", Fields).SetValue(wnd, scroller.content);
+        Set(wnd, "_portraitContent", scroller.content);
 
         var crystal = Add<ShopCrystalWnd>(scroller.content, "crystal");
         Flies(crystal);
@@ -229,7 +227,7 @@ public class ShopTests : IDisposable
         var cup = Add<ShopCupWnd>(scroller.content, "cup");
         Add<Text>(cup, "txt_caption_cup");
         Timer(cup, "txt_timer");
-        typeof(MarketWnd).GetField("_shops", Fields).SetValue(wnd, new MarketScrollData[] { crystal, coin, heart, cup });
+        Set(wnd, "_shops", new MarketScrollData[] { crystal, coin, heart, cup });
 
         var elder = Add<Animation>(wnd, "elder");
         foreach (var clip in new[] { "swing", "hands", "showLeft", "showCrystal", "beard", "idle" })
@@ -242,6 +240,6 @@ public class ShopTests : IDisposable
         shop.Nodes = new GameObject[_coins.PackSize.Length];
         for (var i = 0; i < shop.Nodes.Length; i++)
             shop.Nodes[i] = Item(shop, "item" + i).gameObject;
-        typeof(MarketConfirmWnd).GetField("_shops", Fields).SetValue(confirm, new[] { shop });
+        Set(confirm, "_shops", new[] { shop });
     }
 }

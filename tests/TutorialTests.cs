@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -40,7 +39,7 @@ public class TutorialTests : IDisposable
             Add<Text>(head.transform, "txt_msg");
             Add<Animation>(head.transform, "bubble");
             var icon = Add<PrefabPlace>(head.transform, "icon");
-            typeof(PrefabPlace).GetField("_prefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(icon, view);
+            Set(icon, "_prefab", view);
             for (var i = 0; i < 2; i++)
                 JsonUtility.FromJsonOverwrite("{\"_colors\":[{\"r\":1,\"a\":1},{\"g\":1,\"a\":1}]}", Add<ColorStorage>(head.transform, "color"));
             head.AddComponent<SpokenHead>();
