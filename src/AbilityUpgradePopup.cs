@@ -103,7 +103,7 @@ internal class AbilityUpgradePopup : GuiScreen
 			if (i > 0)
 			{
 				_abilityLevel[i].color = num >= i ? _abilityLevel[0].color : _lockTextColor;
-				_abilityIcon[i].material = num >= i ? _abilityLevel[0].material : _grayscale;
+				_abilityIcon[i].material = num >= i ? _abilityIcon[0].material : _grayscale;
 			}
 		}
 
