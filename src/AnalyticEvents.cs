@@ -389,14 +389,16 @@ class AE_Match3Result : AnalyticEvent
 
         finish_time = Helper.TimeStamp;
         time = finish_time;
+        int j = 0;
 
         for (int i = 0; i < GameData.Level.Tasks.Length; i++)
         {
             if (GameData.Level.Tasks[i].IsValid)
             {
                 M3AnalyticTask t = new M3AnalyticTask();
-                t.type = task[i].type;
-                t.value = task[i].value - GameData.Level.Tasks[i].Value;
+                t.type = task[j].type;
+                t.value = task[j].value - GameData.Level.Tasks[i].Value;
+                j++;
                 did_task.Add(t);
             }
         }
