@@ -12,6 +12,7 @@ public class Book : ExtMonoBeh
 	bool _isOpen;
 	bool _doOpen;
 	bool _doFlip;
+	bool _loadingPage;
 	float _timer;
 	float _openTime;
 	string animName;
@@ -100,7 +101,7 @@ public class Book : ExtMonoBeh
 	{
 		get
 		{
-			return !_doFlip && !_doOpen;
+			return !_doFlip && !_doOpen && !_loadingPage;
 		}
 	}
 
@@ -134,13 +135,15 @@ public class Book : ExtMonoBeh
 
     public IEnumerator DoNextPage(bool doNextPage)
 	{
-		// Ignored while closed, opening or already flipping.
-		if (!_isOpen || _doOpen || _doFlip) yield break;
+		// Ignored while closed, opening, loading a page or already flipping.
+		if (!_isOpen || _doOpen || _doFlip || _loadingPage) yield break;
 
         int loadPageID = Mathf.Clamp(_loadPageID + (doNextPage ? 1 : -1), 0, DataLoader.Instance.PagesCount - 1);
         // At the first or last page there is nothing to turn to.
         if (loadPageID == _loadPageID) yield break;
+        _loadingPage = true;
         yield return LoadPage(loadPageID);
+        _loadingPage = false;
         
         bookPages[_bookPageID].StopEmit();
 		// The incoming page goes to slot 1 when moving forward and slot 0 when moving back.
