@@ -163,12 +163,11 @@ class BossController : ExtMonoBeh, IFieldFunc
 
 	M3BossAbility GetCurAbility()
 	{
-		// Counts only entries with a class; "None" entries are counted here but not in
-		// _numAbilities.
+		// Counts only entries with a class other than "None", matching _numAbilities.
 		int curAbil = 0;
 		for (int a = 0; a < _boss.Abilities.Length; a++)
 		{
-			if (!string.IsNullOrEmpty(_boss.Abilities[a].Class))
+			if (!string.IsNullOrEmpty(_boss.Abilities[a].Class) && _boss.Abilities[a].Class != "None")
 			{
 				if (curAbil == _curAbil)
 					return _boss.Abilities[a];

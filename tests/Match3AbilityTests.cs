@@ -57,8 +57,9 @@ public class Match3AbilityTests : IDisposable
         screen.SetActive(false);
 
         var level = M3Level.Load(0, 0);
-        level.Iterations[0].BossJson = "{\"Prefab\":\"troll_boss\",\"Period\":1,\"Abilities\":[{\"Chip\":{\"Bonus\":"
-            + (int) M3ChipBonus.HorBomb + "},\"Count\":2,\"Class\":\"Spawn\"},{},{}]}";
+        // An empty slot before the spawn counts for nothing: the spawn is the boss's first ability.
+        level.Iterations[0].BossJson = "{\"Prefab\":\"troll_boss\",\"Period\":1,\"Abilities\":[{},{\"Chip\":{\"Bonus\":"
+            + (int) M3ChipBonus.HorBomb + "},\"Count\":2,\"Class\":\"Spawn\"},{}]}";
         GameData.SetupGame(level, 0, 1);
         M3CmdQueue.Clear();
         var field = view.Field;
