@@ -19,7 +19,7 @@ internal class BugReportWnd : GuiScreen
             message += "\nMemory: " + (SystemInfo.systemMemorySize);
             // Opens the device mail client. The details follow a separator, below space left for
             // the user's own text.
-            Application.OpenURL("mailto:support@studio.example?subject=MagicBookBugReport&body=...\n\n\n________________________________\n" + message);
+            Application.OpenURL("mailto:support@studio.example?subject=MagicBookBugReport&body=" + Uri.EscapeDataString("...\n\n\n________________________________\n" + message));
             return;
         }
         // Every other button gets the default screen handling.

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
@@ -93,9 +94,14 @@ public class SettingsAndEditorTests
 
             Press(wnd, "btn_report");
             var url = Application.LastOpenedURL;
-            Assert.StartsWith("mailto:support@studio.example?subject=MagicBookBugReport&body=", url);
-            Assert.Contains("\nProgress=12.3\n", url);
-            Assert.Contains("\nLang: " + Lang.Instance.CurLang + "\n", url);
+            const string head = "mailto:support@studio.example?subject=MagicBookBugReport&body=";
+            Assert.StartsWith(head, url);
+            // The body is escaped: the link holds no bare line break or space.
+            Assert.DoesNotContain("\n", url);
+            Assert.DoesNotContain(" ", url);
+            var body = Uri.UnescapeDataString(url.Substring(head.Length));
+            Assert.Contains("\nProgress=12.3\n", body);
+            Assert.Contains("\nLang: " + Lang.Instance.CurLang + "\n", body);
         }
         finally
         {
