@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -360,7 +361,8 @@ class ChestRewardOpenWnd : GuiScreen
 					}
 				}
 
-				Rewards = gameRewards.ToArray();
+				if (!gameRewards.SequenceEqual(DbMissions.CurMission.RewardFirst))
+					Rewards = gameRewards.ToArray();
 
 				// Moves to the next stage only when the level's own stage is at least the saved
 				// one, so replaying an earlier stage never lowers progress.
