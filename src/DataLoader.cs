@@ -264,9 +264,9 @@ internal class DataLoader : ExtMonoBeh
 		
 		LoadBundleWnd wnd = null;
 		
-		// The loop also keeps spinning while a network error stands, so a dropped connection holds
+		// The loop also keeps spinning while a network or HTTP error stands, so a failed request holds
 		// the caller here until CallRequest restarts the request.
-		while (!_async.isDone || (_request != null && _request.isNetworkError))
+		while (!_async.isDone || (_request != null && (_request.isNetworkError || _request.isHttpError)))
 		{
 			yield return new WaitForSeconds(1f);
 			
@@ -289,7 +289,7 @@ internal class DataLoader : ExtMonoBeh
 
 			// _showError makes the lost-connection screen open once per request; CallRequest
 			// resets it for the retry.
-			if (_request != null && _request.isNetworkError && !_showError)
+			if (_request != null && (_request.isNetworkError || _request.isHttpError) && !_showError)
 			{
 				_showError = true;
 				ScreenManager.CurManager.SwitchScreen("lost_connection " + (black ? "black" : string.Empty));
