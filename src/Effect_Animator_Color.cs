@@ -29,9 +29,10 @@ class Effect_Animator_Color : Effect_Animator
 
     protected override void SteepComplete_Virtual()
     {
-        // Entries already destroyed are null here, which this loop does not skip.
+        // Entries already destroyed are null here, and this loop skips them.
         for (int i = particleArr.Length - 1; i >= 0; i--)
         {
+            if (particleArr[i] == null) continue;
             var main = particleArr[i].pSystem.main;
             main.loop = false;
         }
