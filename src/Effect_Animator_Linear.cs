@@ -125,6 +125,9 @@ class Effect_Animator_Linear : Effect_Animator
             var main = psd.pSystem.main;
             main.loop = false;
         }
+
+        if (list_All.Count == 0 && OnAnimator_Complete != null)
+            OnAnimator_Complete();
     }
 
     protected override void SteepUpdate_Virtual(float progress)
