@@ -164,7 +164,9 @@ public class FlyCurve : MonoBehaviour
 	//-------------------------------------------------------------------------
 	public void SetTargets(Transform objFinish)
 	{
-		SetTargets(null, objFinish);
+		this.objStart = null;
+		this.objFinish = objFinish;
+		SetTargets(transform.position, objFinish.position);
 	}
 
 	//-------------------------------------------------------------------------
