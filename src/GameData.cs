@@ -123,7 +123,10 @@ static class GameData
                 Total += Level.Iterations[i].Duration;
             // Guards the modulo below against zero when every variant has duration 0.
             if (Total <= 0)
+            {
                 Total = 1;
+                tryCount = 0;
+            }
 
             // The loop still walks the try count from before the wrap; with durations 2 and 3 and
             // 4 tries it skips the first (4-2=2), then stops inside the second, giving variant 1.

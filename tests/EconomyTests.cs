@@ -129,6 +129,12 @@ public class EconomyTests : IDisposable
         }
         Assert.Equal(new[] { 0, 0, 1, 1, 1, 0 }, variants);
         Assert.Equal(1, DataStorage.Player.GetResult(2).TryCount);
+
+        // Variants that all last 0 tries: a later try still starts, on the first one.
+        level.Iterations = new List<M3Iteration> { new M3Iteration { Duration = 0 }, new M3Iteration { Duration = 0 } };
+        GameData.SetupGame(level, 1, 2);
+        Assert.True(System.Threading.Tasks.Task.Run(GameData.IncTryCount).Wait(5000));
+        Assert.Equal(0, GameData.Iteration);
     }
 
     [Fact]
