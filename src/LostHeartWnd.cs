@@ -6,10 +6,12 @@ using UnityEngine;
 internal class LostHeartWnd : GuiScreen
 {
     [SerializeField] private float _autoCloseTimer = 3;
+    private bool _closed;
 
     protected override void OnShow()
     {
         base.OnShow();
+        _closed = false;
         new TweenWait(_autoCloseTimer, Close).DoAlive();
         // Board input stays blocked until the scene changes.
         GameWnd.Field.DisableTouches();
@@ -21,10 +23,13 @@ internal class LostHeartWnd : GuiScreen
     }
 
     /// <summary>
-    /// May run twice, once from the timer and once from a click.
+    /// May be called twice, once from the timer and once from a click; only the first call that
+    /// leaves the window acts.
     /// </summary>
     private void Close()
     {
+        if (_closed)
+            return;
         if (ShowTag == "restart")
         {
             // While the infinite-hearts timer runs, restarting costs no heart.
@@ -42,6 +47,7 @@ internal class LostHeartWnd : GuiScreen
                 DataStorage.Player.PayHeart();
             }
 
+            _closed = true;
             GameData.IncTryCount();
             GameData.Restart();
             LoaderContext.SwitchScene("game");
@@ -49,6 +55,7 @@ internal class LostHeartWnd : GuiScreen
         else
         {
             // Without restart, return to the scene the level came from.
+            _closed = true;
             LoaderContext.SwitchScene(GameData.Level.IsChallenge ? "challenge" : "menu");
         }
     }

@@ -21,6 +21,7 @@ public class LevelEndTests : IDisposable
         {
             Screen<GuiScreen>(manager, "bank_game");
             Screen<GuiScreen>(manager, "null_hearts");
+            Btn(Screen<LostHeartWnd>(manager, "lost_heart"), "btn_close");
             var win = Screen<MissionWinWnd>(manager, "level_win");
             for (var i = 0; i < 3; i++)
             {
@@ -101,6 +102,27 @@ public class LevelEndTests : IDisposable
         Press(lose, "btn_restart");
         Assert.Equal(("null_hearts", "lost"), (manager.CurScreen.name, manager.CurScreen.ShowTag));
         Assert.Equal(0, player.Hearts);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
+    [Fact]
+    public void TheLostHeartRestartPaysOneHeartAndOneTryWhenClickedBeforeItsTimer()
+    {
+        var game = Scene();
+        var player = DataStorage.Player;
+        player.Hearts = 3;
+        player.InfHeartTimer = 0;
+        var tries = player.GetResult(GameData.LevelId).TryCount;
+
+        game.SwitchScreen("lost_heart restart");
+        var lost = game.Manager.CurScreen;
+        Assert.Equal("lost_heart", lost.name);
+        Press(lost, "btn_close");
+        // The window's own timer runs out after the click.
+        EngineLoop.Run(240);
+
+        Assert.Equal((2, tries + 1), (player.Hearts, player.GetResult(GameData.LevelId).TryCount));
+        Assert.Equal("game", LoaderContext.LoadScene);
         Assert.Empty(EngineLoop.Errors);
     }
 }
