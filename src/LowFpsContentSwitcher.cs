@@ -29,7 +29,7 @@ class LowFpsContentSwitcher : ExtMonoBeh {
 
 	private void Update() {
 		// One-way: once the minimum fps falls below 25, it switches to low content and never back.
-		if (!UseLowContent && !_useLowContent && FpsData.MinFps < 25) {
+		if (!_useLowContent && (UseLowContent || FpsData.MinFps < 25)) {
 			_useLowContent = true;
 			UseLowContent = true;
 			Switch(true);
