@@ -31,7 +31,7 @@ class M3BonusParamView : M3BonusView
 		}
 	}
 
-	public int CurParam1
+	public override int CurParam1
 	{
 		get
 		{
