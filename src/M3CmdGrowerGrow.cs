@@ -24,7 +24,7 @@ class M3CmdGrowerGrow : M3Cmd
 
     public override void Process(M3Field field)
     {
-        for (int i = 0; i < _targetCells.Count; i++)
+        for (int i = 0; _targetCells != null && i < _targetCells.Count; i++)
         {
             var cell = _targetCells[i].Cell;
             var chip = field.Place(cell).Chip;
@@ -144,6 +144,10 @@ class M3CmdGrowerGrow : M3Cmd
                 if (targetChip.Type == _type && targetChip.Health < targetChip.MaxHealth)
                 {
                     health++;
+                }
+                else
+                {
+                    health = targetChip.MaxHealth;
                 }
 
                 var type = _type != M3ChipType.None ? _type : targetChip.Type;
