@@ -71,6 +71,7 @@ class M3CmdQueue
         }
 
         M3Cmd stopper = null;
+        var blocked = false;
         foreach (var cmd in Instance._delays)
         {
             // A LockAll command whose delay is running, or that cannot unlock yet, blocks every
@@ -79,6 +80,7 @@ class M3CmdQueue
             {
                if (cmd.Value.Delay > 0f)
                {
+                   blocked = true;
                    stopper = cmd.Value.Stopper;
                    break;
                }
@@ -89,6 +91,7 @@ class M3CmdQueue
                }
                else
                {
+                   blocked = true;
                    stopper = cmd.Value.Stopper;
                    break;
                }
@@ -99,7 +102,7 @@ class M3CmdQueue
         // Path locks are rebuilt from scratch each frame by the CanPop calls below.
         M3Cmd.UnlockPath();
         var node = Instance._queue.First;
-        while (node != null && node.Value != stopper)
+        while (node != null && !(blocked && stopper == null) && node.Value != stopper)
         {
             var next = node.Next;
             if (node.Value.CanPop(field, places))
