@@ -100,8 +100,11 @@ internal class M3EditorIterNode : GuiScreen {
 
     protected override void OnBtnClick(string btn, ClickAction action) {
         if (btn == "btn_delete") {
-            // Nothing prevents deleting the last iteration here; the next show adds one again.
+            // Deleting the last iteration leaves a fresh empty one, so index 0 stays valid.
             _level.Iterations.RemoveAt(_curIter);
+            if (_level.Iterations.Count < 1) {
+                _level.Iterations.Add(new M3Iteration());
+            }
             if (_curIter > 0) {
                 _curIter--;
             }
