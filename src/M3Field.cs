@@ -392,7 +392,7 @@ internal class M3Field : ISumHealthGetter {
             FeelCombo(_state[i - 1 + j * Width], DirW, combo);
             // The left and right counts include the centre cell, so a count above 1 means at least
             // one matching chip on that side joins the combo.
-            if (rRC > 1) {
+            if (rRC == 2) {
               FeelCombo(_state[i + 1 + j * Width], DirE, combo);
             }
           } else if (rRC >= 3) {

@@ -37,6 +37,23 @@ public class Match3BombTests : IDisposable
     }
 
     [Fact]
+    public void ARowThatCrossesAColumnWithThreeOnEachSideMakesOneComboOfEachChipOnce()
+    {
+        Match3Scene.Build();
+        var level = new M3Level();
+        for (var i = 0; i < M3Field.Size; i++)
+            level.Chips[i].Type = M3ChipType.Yellow + (i % M3Field.Width + 2 * (i / M3Field.Width)) % 5;
+        // The bottom row R R . R . R R . leaves the two moves that keep the board from a shuffle.
+        var cross = new[] { 3, 9, 10, 11, 12, 13, 19 };
+        foreach (var i in cross.Concat(new[] { 56, 57, 59, 61, 62 }))
+            level.Chips[i].Type = M3ChipType.Red;
+        var field = Match3Scene.Play(level);
+
+        Assert.Equal(1, field.CheckCombos());
+        Assert.Equal(cross, field.Combos.GetCombo(0).Places.Select(p => p.Idx).OrderBy(i => i));
+    }
+
+    [Fact]
     public void FiveInALineMakeAColourBombThatClearsItsPartnersColour()
     {
         Match3Scene.Build();
