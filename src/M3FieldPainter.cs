@@ -28,7 +28,10 @@ public class M3FieldPainter : ExtMonoBeh
 
 	private void OnEnable()
 	{
-		Init();
+		if (_cells == null)
+		{
+			Init();
+		}
 	}
 
 	protected override void OnAwake()
