@@ -1756,6 +1756,7 @@ internal class M3FieldView : ExtMonoBeh, ISumHealthGetter
             yield return new WaitForSeconds(0.1f);
         }
         Time.timeScale = 1f;
+        IsStarfall = false;
     }
 
     /// <summary>
