@@ -295,11 +295,14 @@ class M3Level : ISumHealthGetter
     {
         for (int i = 0; i < Chips.Length; i++)
         {
-            // Covers of width 0 are left out, so any previous HiddenJson on that cell stays as it
-            // was.
+            // Covers of width 0 are left out, so the HiddenJson on that cell is cleared.
             if (Cells[i].Hidden != null && Cells[i].Hidden.Width != 0)
             {
                 Cells[i].HiddenJson = JsonUtility.ToJson(Cells[i].Hidden);
+            }
+            else
+            {
+                Cells[i].HiddenJson = String.Empty;
             }
         }
 
