@@ -23,8 +23,8 @@ public class MeshInfo : MonoBehaviour
 			{
 				for (int i = 0; i < vertices.Length; i++)
 				{
-					Vector3 p = transform.InverseTransformPoint(vertices[i]);
-					Vector3 n = transform.InverseTransformVector(normals[i]);
+					Vector3 p = transform.TransformPoint(vertices[i]);
+					Vector3 n = transform.TransformDirection(normals[i]);
 					Gizmos.DrawLine(p, p + n);
 				}
 			}

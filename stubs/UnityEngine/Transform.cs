@@ -191,6 +191,11 @@ namespace UnityEngine
             return rotation * new Vector3(v.x * s.x, v.y * s.y, v.z * s.z);
         }
 
+        public Vector3 TransformDirection(Vector3 d)
+        {
+            return rotation * d;
+        }
+
         public Vector3 InverseTransformVector(Vector3 v)
         {
             var s = lossyScale;
