@@ -51,6 +51,7 @@ class NotEnoughtWnd : GuiScreen
 			}
 			else
 			{
+				_oldCount = -1;
 				DelayedMoveBack(()=>
 				{
 					var marktWnd = ScreenManager.CurManager.GetScreen<MarketWnd>();
