@@ -92,7 +92,7 @@ internal class Pager : ExtMonoBeh {
      Setup(count);
     }
     var perc = _pageSize / Scroller.content.sizeDelta.y;
-    Highlight((int) (Scroller.normalizedPosition.y / perc));
+    Highlight((int) ((1f - Scroller.normalizedPosition.y) / perc));
    }
   }
  }
