@@ -20,6 +20,7 @@ internal class PersRewardWnd : GuiScreen
 	{
 		base.OnShow();
 		// ShowParam 0 means the character from the current level's reward chest.
+		_isDefault = ShowParam == 0;
 		if (ShowParam == 0)
 		{
 			_isDefault = true;
