@@ -242,8 +242,9 @@ class PersView : ExtMonoBeh, IEventListener
 
     void PlayMinor(string anim)
     {
-        // Only from the idle default clip; missing clips are skipped rather than thrown on.
-        if (_anims != null && _anims.clip != null && _anims.clip.name == "idle" && _anims[anim] != null)
+        // Only from the idle default clip once the current reaction has ended; missing clips are
+        // skipped rather than thrown on.
+        if (_anims != null && _anims.clip != null && _anims.clip.name == "idle" && _minorTimer <= 0 && _anims[anim] != null)
         {
             _anims.CrossFade(anim, 0.3f);
             PlayAnimSound(anim);
