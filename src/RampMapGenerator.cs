@@ -15,7 +15,8 @@ public class RampMapGenerator : MonoBehaviour {
     private bool _isInit = false;
 
     void Init() {
-        grad = new Gradient();
+        if (grad == null)
+            grad = new Gradient();
         ramp = new Texture2D(width, 1);
         ramp.wrapMode = TextureWrapMode.Clamp;
         colors = new Color[width];
@@ -26,6 +27,7 @@ public class RampMapGenerator : MonoBehaviour {
             colors[i] = grad.Evaluate((1f * i) / width);
             _lastColors[i] = colors[i];
         }
+        Apply();
         _isInit = true;
     }
 
