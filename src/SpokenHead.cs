@@ -44,7 +44,7 @@ class SpokenHead : ExtMonoBeh
         }
         // Both the personage and the emotion must exist as nodes in the icon view, or this chain
         // fails.
-        _icon.View.GetComponent<NodeStorage>().ShowNode(pers).GetComponent<NodeStorage>().ShowNode(emo);
+        _icon.View.GetComponent<NodeStorage>().ShowNode(p != null ? p.Name : pers).GetComponent<NodeStorage>().ShowNode(emo);
         _msg.text = msg;
 
         // The bubble is turned off and on again so its animation restarts for every new message.
