@@ -6,6 +6,7 @@ internal class TouchCatcher : Button {
  private void OnEnable()
  {
   // The most recently enabled instance wins; disabling it does not clear Current.
+  base.OnEnable();
   Current = this;
  }
 
