@@ -36,6 +36,7 @@ public class TouchObject_Lifter : MonoBehaviour
     private void OnLocalMove(Vector2 pos, float time = -1.0f)
     {
         iTween.Stop(transformContainer.gameObject);
+        iTween.Stop(this.gameObject);
 
         if (time < 0)
         {
