@@ -97,7 +97,7 @@ class TutorSave : TutorAction
         // update, once the active name matches.
         if(_async == null)
         {
-            if (SceneManager.GetActiveScene().name.ToLowerInvariant() != _pos.Scene)
+            if (!string.Equals(SceneManager.GetActiveScene().name, _pos.Scene, StringComparison.OrdinalIgnoreCase))
             {
                 _async = SceneManager.LoadSceneAsync(_pos.Scene);
             }
@@ -119,7 +119,7 @@ class TutorSave : TutorAction
 
     private void ApplySave()
     {
-        MenuCamera.Controller.IsLocked = !_pos.CameraLock;
+        MenuCamera.Controller.IsLocked = _pos.CameraLock;
         ScreenManager.ValidTouch = _pos.ValidTouches;
         Tutorial.Instance.AddDopTutor(_pos.Tutor);
         Tutorial.Instance.MoveStageTo(_pos.Stage);
