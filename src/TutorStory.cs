@@ -43,7 +43,8 @@ class TutorStory : TutorAction
 		_isFinished = true;
         // The window stays visible when the next stage is also a story, so consecutive dialogues
         // reuse it without closing.
-        _wnd.Visible = Tutorial.Instance.GetNextStage().Action is TutorStory;
+        var nextStage = Tutorial.Instance.GetNextStage();
+        _wnd.Visible = nextStage != null && nextStage.Action is TutorStory;
 	}
 
 
