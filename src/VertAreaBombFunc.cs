@@ -22,8 +22,8 @@ internal class VertAreaBombFunc : ISpawnFunc, IM3CmdBombComboApplier
 
         if ((x - 1) >= 0)
         {
-            // The left neighbour is read through DirE, and the right one below through DirW.
-            var left = place.Neighbours[M3Field.DirE];
+            // The left neighbour is read through DirW, and the right one below through DirE.
+            var left = place.Neighbours[M3Field.DirW];
 
             if (!left.Chip.IsEmpty && left.Chip.CanBeDestroy)
             {
@@ -41,7 +41,7 @@ internal class VertAreaBombFunc : ISpawnFunc, IM3CmdBombComboApplier
 
         if ((x + 1) < M3Field.Width)
         {
-            var right = place.Neighbours[M3Field.DirW];
+            var right = place.Neighbours[M3Field.DirE];
 
             if (!right.Chip.IsEmpty && right.Chip.CanBeDestroy)
             {
