@@ -57,7 +57,7 @@ public class m3_screenshot : MonoBehaviour
 
 		Vector2 pntPos = (pntMin + pntMax) / 2.0f - rt.anchoredPosition;
 		int complete_w = (int) ((pntPos.x - pntMin.x) * 2);
-		int complete_h = (int) ((pntPos.y + pntMin.y) * 2);
+		int complete_h = (int) ((pntPos.y - pntMin.y) * 2);
 
 		Vector2Int pnt = new Vector2Int((int)pntMin.x, (int)(pntMax.y - complete_h));
 
