@@ -81,6 +81,8 @@ namespace match3
 			var health = target.Health;
 			if (target.Type == _type && target.Health < target.MaxHealth) 
 				health++;
+			else
+				health = target.MaxHealth;
 			var type = _type == M3ChipType.None ? target.Type : _type;
 
 			var bonus_health = target.BonusHealth;
