@@ -46,8 +46,8 @@ public class M3FieldPainter : ExtMonoBeh
 		_cells = new BitArray(countX * countY);
 		// Four pixels per cell plus two border pixels on each side: 9 cells give 9*4+4 = 40
 		// pixels.
-		_texSizeX = countX * 4 + 4;
-		_texSizeY = countY * 4 + 4;
+		_texSizeX = countX * cellSize + 2 * bordSize;
+		_texSizeY = countY * cellSize + 2 * bordSize;
 		_texSoft = new Texture2D(_texSizeX, _texSizeY, TextureFormat.RGB24, false);
 		_texHard = new BitArray(_texSizeX * _texSizeY);
 		_cols = new Color[_texSizeX * _texSizeY];
@@ -88,13 +88,13 @@ public class M3FieldPainter : ExtMonoBeh
 		// top block row.
 		y = countY - 1 - y;
 		_cells[y * countX + x] = value;
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < cellSize; i++)
 		{
-			for (int j = 0; j < 4; j++)
+			for (int j = 0; j < cellSize; j++)
 			{
 				// The +2 skips the border: cell x covers pixel columns x*4+2 to x*4+5.
-				int num = ((y * 4) + 2);
-				int num2 = ((x * 4) + 2);
+				int num = ((y * cellSize) + bordSize);
+				int num2 = ((x * cellSize) + bordSize);
 				_texHard[(num + i) * _texSizeX + num2 + j] = value;
 			}
 		}
