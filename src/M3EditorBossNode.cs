@@ -123,8 +123,9 @@ class M3EditorBossNode : GuiScreen
 		_level = ((M3EditorWnd)Parent).GetLevel ();
 		if (_level.Iterations.Count < 1)
 			_level.Iterations.Add (new M3Iteration ());
-		// The boss is read before _curIter resets to 0, so the prefab and order shown come from
-		// the previously selected iteration.
+		_curIter = 0;
+		_curAbil = 0;
+
 		var boss = _level.Iterations[_curIter].Boss;
 		string prefabName = boss != null ? boss.Prefab : "none";
 		for (int a = 0; a < _prefab.options.Count; a++)
@@ -140,9 +141,6 @@ class M3EditorBossNode : GuiScreen
 			_order.IsOn = !boss.RandomAbility;
 			_random.IsOn = boss.RandomAbility;
 		}
-
-		_curIter = 0;
-		_curAbil = 0;
 
 		UpdateTabs ();
 		UpdateSliders ();
