@@ -238,6 +238,14 @@ public class Book : ExtMonoBeh
 		}
 	}
 
+	public Page CurrentPage
+	{
+		get
+		{
+			return bookPages[_bookPageID];
+		}
+	}
+
 	/// <summary>
 	/// After opening, this shows the current page. Otherwise it shows the other slot, which holds
 	/// the incoming page during a flip.

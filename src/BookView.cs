@@ -335,7 +335,7 @@ class BookView : ExtMonoBeh
 
   public Page GetPage()
   {
-    return _book.bookPages[0];
+    return _book.CurrentPage;
   }
 
   #endregion GUI
