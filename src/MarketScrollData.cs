@@ -18,8 +18,9 @@ class MarketScrollData : ExtMonoBeh
 				// with content width 2000, viewport 800 and centre at 1200, (1200 - 800) / 1200 ≈
 				// 0.33. Callers clamp it to 0..1.
 				float lpos = ((rtSelf.anchoredPosition.x + rtSelf.sizeDelta.x * 0.5f) - vpSize.x) / (vwSize.x - vpSize.x);
-				// Vertical position is always 0.
-				float vpos = 0;
+				// Vertical fraction that places the item centre at the viewport's bottom edge,
+				// counted down from the top, where 1 is the top of the content.
+				float vpos = 1 - ((-rtSelf.anchoredPosition.y + rtSelf.sizeDelta.y * 0.5f) - vpSize.y) / (vwSize.y - vpSize.y);
 				return new Vector2(lpos, vpos);
 			}
 			return new Vector2(0, 0);
