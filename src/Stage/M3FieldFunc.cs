@@ -76,9 +76,6 @@ namespace Stage
 					// OnSpawn can give the chip a collect function, so HaveCollectFunc is read
 					// again afterwards to decide between the flying list and the simple list.
 					place.Chip.OnSpawn(field, i);
-					// Uids are recorded in the same order as upgraded chips enter flyCombo or
-					// simpleCombo; OnApply consumes them by position while walking flyCombo.
-					uids.Add(place.Chip.Uid);
 					if (!place.Chip.HaveCollectFunc)
 					{
 						simpleCombo.Add(targ);
@@ -86,6 +83,9 @@ namespace Stage
 					}
 					else
 					{
+						// Uids are recorded in the same order as upgraded chips enter flyCombo;
+						// OnApply consumes them by position while walking flyCombo.
+						uids.Add(place.Chip.Uid);
 						flyCombo.Add(targ);
 					}
 				}
