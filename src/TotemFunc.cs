@@ -62,7 +62,7 @@ internal class TotemFunc : IFieldFunc, INeighbourFunc, ICollectFunc
         {
             // A random starting neighbour, then all neighbours in wrap-around order; only the
             // first plain colour chip becomes the target.
-            ind = Random.Range(0, totem.Neighbours.Length);
+            ind = Helper.SyncRand(0, totem.Neighbours.Length);
 
             for (int i = 0; i < totem.Neighbours.Length; ++i)
             {
