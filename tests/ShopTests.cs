@@ -133,6 +133,18 @@ public class ShopTests : IDisposable
         Assert.Empty(EngineLoop.Errors);
     }
 
+    [Fact]
+    public void TheMarketOpenedAtASectionInPortraitScrollsToThatSection()
+    {
+        // The heart section, third of four, has its centre 1875 down the 3000 high column; that
+        // centre meets the bottom of the 1000 high view at (1875 - 1000) / 2000 from the top.
+        _manager.SwitchScreen("market heart");
+        EngineLoop.Run(120);
+        var scroller = _manager.CurScreen.transform.Find("scroller").GetComponent<ScrollRect>();
+        Assert.InRange(scroller.verticalNormalizedPosition, 0.555f, 0.57f);
+        Assert.Empty(EngineLoop.Errors);
+    }
+
     /// <summary>
     /// A shop item: a button with its title, glow, price and count.
     /// </summary>
@@ -227,7 +239,17 @@ public class ShopTests : IDisposable
         var cup = Add<ShopCupWnd>(scroller.content, "cup");
         Add<Text>(cup, "txt_caption_cup");
         Timer(cup, "txt_timer");
-        Set(wnd, "_shops", new MarketScrollData[] { crystal, coin, heart, cup });
+        // In portrait the sections stand in a column, each 750 high, under a view 1000 high.
+        ((RectTransform)scroller.transform).sizeDelta = new Vector2(1080f, 1000f);
+        scroller.content.sizeDelta = new Vector2(1080f, 3000f);
+        MarketScrollData[] shops = { crystal, coin, heart, cup };
+        for (var i = 0; i < shops.Length; i++)
+        {
+            var rect = shops[i].gameObject.AddComponent<RectTransform>();
+            rect.sizeDelta = new Vector2(1080f, 750f);
+            rect.anchoredPosition = new Vector2(0f, -750f * i);
+        }
+        Set(wnd, "_shops", shops);
 
         var elder = Add<Animation>(wnd, "elder");
         foreach (var clip in new[] { "swing", "hands", "showLeft", "showCrystal", "beard", "idle" })
