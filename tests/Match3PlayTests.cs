@@ -63,6 +63,29 @@ public class Match3PlayTests : IDisposable
     }
 
     [Fact]
+    public void ATotemPicksItsRandomNeighbourFromTheSeed()
+    {
+        Match3Scene.Build();
+        var level = new M3Level();
+        level.Chips[27].Type = M3ChipType.Totem;
+        // The same first move played again on the same seed; the totem acts after it.
+        string Play()
+        {
+            var field = Match3Scene.Play(level, 5);
+            Match3Helper.FindTips(field);
+            var tips = Match3Helper.Tips.GetTips(0);
+            Assert.True(field.Swap(tips.From, tips.To));
+            Match3Scene.Settle(field);
+            Assert.Contains(field.Place(27).Neighbours, p => p.Chip.Bonus == M3ChipBonus.HorBomb);
+            return string.Join(" ", field.State.Select(p => p.Chip.Type + "/" + p.Chip.Bonus));
+        }
+
+        var board = Play();
+        for (var i = 0; i < 4; i++)
+            Assert.Equal(board, Play());
+    }
+
+    [Fact]
     public void TheStarFallTurnsRemainingMovesIntoBombsThatGoOff()
     {
         Match3Scene.Build();

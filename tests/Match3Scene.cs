@@ -42,6 +42,9 @@ internal static class Match3Scene
             Add<M3ChipView>(storage, "_chips", prefabs,
                 "{\"_type\":" + (int) type + ",\"_canMove\":true,\"_canDrop\":true,\"_canBeDestroy\":true,\"_scores\":20,\"_mana\":1}");
         }
+        // A totem that gives a line bomb to a plain neighbour it picks at random.
+        Add<M3TotemView>(storage, "_chips", prefabs,
+            "{\"_type\":" + (int) M3ChipType.Totem + ",\"_spawnBonus\":" + (int) M3ChipBonus.HorBomb + ",\"_spawnDir\":" + (int) M3Dir.Random + "}");
         var sandClock = Add<M3SandClockView>(storage, "_chips", prefabs, "{\"_type\":" + (int) M3ChipType.SandClock + ",\"_canDrop\":true,\"_canBeDestroy\":true}");
         ScreenNavigationTests.Add<Text>(sandClock, "txt_val");
 
