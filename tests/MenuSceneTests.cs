@@ -11,9 +11,10 @@ using static ScreenNavigationTests;
 /// <summary>
 /// The menu scene: MenuContext with its start menu, map and level_info screens, the book with the
 /// parts Book and BookView take (bones, masks, a page sound, the open clip that calls the book's
-/// event at its end, the page arrows, the mission point prefab), and a loader whose title page
-/// holds 30 mission points. A new player plays it; the player, the build flag, MenuContext.IsFirst
-/// and the loader's progress counts are put back afterwards.
+/// event at its end, the next-page clip, the page arrows, the mission point prefab), and a loader
+/// whose title page and next page (a debug prefab) hold 30 mission points each. A new player plays
+/// it; the player, the build flag, MenuContext.IsFirst and the loader's progress counts are put
+/// back afterwards.
 /// </summary>
 public class MenuSceneTests : IDisposable
 {
@@ -54,11 +55,17 @@ public class MenuSceneTests : IDisposable
         // Prefabs are not awake, as in the scene's prefab references.
         var prefabs = new GameObject("prefabs");
         prefabs.SetActive(false);
-        var page = Add<Page>(prefabs.transform, "page_0");
-        var points = Add<Transform>(page, "points");
-        for (var i = 0; i < 30; i++)
-            Add<Transform>(points, "point" + i.ToString("00"));
-        Set(new GameObject("DataLoader").AddComponent<DataLoader>(), "_firstPage", page);
+        // The title page and, as the debug prefab the bundle table's page_1 names, the next page.
+        var pages = new[] { "page_0", "page_1" }.Select(x => Add<Page>(prefabs.transform, x)).ToList();
+        foreach (var page in pages)
+        {
+            var points = Add<Transform>(page, "points");
+            for (var i = 0; i < 30; i++)
+                Add<Transform>(points, "point" + i.ToString("00"));
+        }
+        var loader = new GameObject("DataLoader").AddComponent<DataLoader>();
+        Set(loader, "_firstPage", pages[0]);
+        Set(loader, "_prefabs", new List<GameObject> { pages[1].gameObject });
 
         var point = Add<MissionPointItem>(prefabs.transform, "level_point");
         foreach (var name in new[] { "complete", "current", "challenge", "star0", "star1", "star2" })
@@ -73,6 +80,7 @@ public class MenuSceneTests : IDisposable
         var open = new AnimationClip { length = 2f };
         open.AddEvent(new AnimationEvent { time = 2f, functionName = "OnFinishPlayOpen" });
         book.anim.AddClip(open, "book_doOpen");
+        book.anim.AddClip(new AnimationClip { length = 1f }, "nextPage");
         bookObject.AddComponent<BookAnimationEvents>();
         bookObject.AddComponent<AudioSource>();
         book.flipPages = new[] { new AudioClip() };
@@ -165,6 +173,24 @@ public class MenuSceneTests : IDisposable
         Assert.False(NextPageArrowOnReturn());
         Score(30);
         Assert.True(NextPageArrowOnReturn());
+    }
+
+    [Fact]
+    public void TurningThePageForwardShowsTheNextPagesMissionsOnTheBooksCurrentPage()
+    {
+        // The first page's last mission is scored, so the next-page arrow shows on the map.
+        Score(30);
+        var menu = Scene();
+        Child(menu, "start/btn_play").GetComponent<Button>().Press();
+        Assert.True(EngineLoop.RunUntil(() => MenuContext.Book.IsStatic && Child(MenuContext.Book, "btn_next").activeSelf, 300));
+
+        Child(MenuContext.Book, "btn_next").GetComponent<BookArrow>().Click();
+        Assert.False(MenuContext.Book.IsStatic);
+        Assert.True(EngineLoop.RunUntil(() => MenuContext.Book.IsStatic, 300));
+
+        // The turned-away page is destroyed; the page given is the one shown, with missions 31 on.
+        Assert.True(MenuContext.Book.GetPage() != null);
+        Assert.Equal("31", Child(Mission(1), "number").GetComponent<TextMeshPro>().text);
     }
 
     [Fact]
