@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.UI;
@@ -185,6 +186,60 @@ public class SettingsAndEditorTests
         }
     }
 
+    [Fact]
+    public void TheBossEditorShownAgainForALevelWithFewerIterationsStartsAtItsFirstIteration()
+    {
+        LoadedGame.EnsureLoaded();
+        Match3Scene.Build();
+        var dataPath = Application.dataPath;
+        Application.isEditor = true;
+        try
+        {
+            // Chapter 0 in a temporary Assets folder: its first level has three iterations, its
+            // second, the one the editor opens at start, has one.
+            Application.dataPath = Application.persistentDataPath;
+            var three = new M3Level();
+            three.Iterations.Add(new M3Iteration());
+            three.Iterations.Add(new M3Iteration());
+            three.Save(0, 0);
+            new M3Level().Save(0, 1);
+            new GameObject("task_storage").AddComponent<Match3TaskStorage>();
+            var root = new GameObject("m3editor");
+            root.SetActive(false);
+            var context = root.AddComponent<M3EditorContext>();
+            Set(context, "_hiddenCamera", Add<HiddenCamera>(context, "hidden_camera"));
+            context.StartScreen = "editor";
+            var editor = EditorScreen(context);
+            var boss = BossNode(editor);
+            root.SetActive(true);
+            EngineLoop.Step();
+            var levels = editor.GetComponentsInChildren<M3EditorLevelItem>();
+            var tabs = boss.transform.Find("tabs");
+
+            // The first level's boss on its last iteration; then the node closes and the second
+            // level opens.
+            levels[0].GetComponent<Button>().Press();
+            Press(editor, "btn_boss");
+            EngineLoop.Step();
+            tabs.GetComponentsInChildren<M3EditorIterTab>()[2].GetComponent<Button>().Press();
+            Assert.True(tabs.GetComponentsInChildren<M3EditorIterTab>()[2].IsOn);
+            Press(boss, "btn_close");
+            levels[1].GetComponent<Button>().Press();
+
+            Press(editor, "btn_boss");
+            EngineLoop.Step();
+            Assert.Empty(EngineLoop.Errors);
+            Assert.True(boss.Visible);
+            Assert.True(Assert.Single(tabs.GetComponentsInChildren<M3EditorIterTab>()).IsOn);
+        }
+        finally
+        {
+            Application.isEditor = false;
+            Application.dataPath = dataPath;
+            Match3Scene.Leave();
+        }
+    }
+
     /// <summary>
     /// M3EditorWnd with the children its OnLoad, first show and Update look up: its board view, the
     /// chapter list that opens the last level, the level list, the task, value and layer fields, the
@@ -208,17 +263,7 @@ public class SettingsAndEditorTests
         Add<Text>(sample, "Text");
         Add<Image>(sample, "sel");
         sample.gameObject.AddComponent<M3EditorLevelItem>();
-        var props = Add<Transform>(editor, "item_props");
-        foreach (var name in new[] { "cells", "chips", "bonuses" })
-        {
-            var pack = Add<Transform>(props, name);
-            Add<ToggleGroup>(pack, "group");
-            var item = Add<Toggle>(pack, "item");
-            Add<Image>(item, "icon");
-            item.gameObject.AddComponent<M3EditorChipItem>();
-            pack.gameObject.AddComponent<M3EditorChipsPack>();
-        }
-        props.gameObject.AddComponent<M3EditorItemProps>();
+        ItemProps(editor);
         foreach (var name in new[] { "task_item0", "task_item1", "task_item2" })
             Add<M3EditorTaskItem>(editor, name);
         foreach (var name in new[] { "task_value0", "task_value1", "task_value2", "edit_move", "star0", "star1", "star2", "edit_challenge" })
@@ -233,6 +278,60 @@ public class SettingsAndEditorTests
         Add<Image>(editor, "boss_icon");
         Add<Button>(editor, "btn_play");
         return editor;
+    }
+
+    /// <summary>
+    /// The property panel "item_props" with its cell, chip and bonus palettes.
+    /// </summary>
+    private static void ItemProps(Component parent)
+    {
+        var props = Add<Transform>(parent, "item_props");
+        foreach (var name in new[] { "cells", "chips", "bonuses" })
+        {
+            var pack = Add<Transform>(props, name);
+            Add<ToggleGroup>(pack, "group");
+            var item = Add<Toggle>(pack, "item");
+            Add<Image>(item, "icon");
+            item.gameObject.AddComponent<M3EditorChipItem>();
+            pack.gameObject.AddComponent<M3EditorChipsPack>();
+        }
+        props.gameObject.AddComponent<M3EditorItemProps>();
+    }
+
+    /// <summary>
+    /// The editor's boss node, opened by its button "btn_boss", with the children its OnLoad looks
+    /// up: the iteration tab sample in its group, the ability class toggles in theirs, the period,
+    /// order and prefab fields, the three ability slots and the chip panel; and a close button.
+    /// </summary>
+    private static M3EditorBossNode BossNode(match3.M3EditorWnd editor)
+    {
+        Add<Button>(editor, "btn_boss");
+        var node = Screen<M3EditorBossNode>(editor, "boss");
+        var tab = Add<Button>(Add<ExToggleGroup>(node, "tabs"), "tab").gameObject.AddComponent<M3EditorIterTab>();
+        foreach (var state in new[] { "_active", "_notActive" })
+        {
+            var holder = Add<Transform>(tab, state);
+            Add<Text>(holder, "num");
+            typeof(ExToggle).GetField(state, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tab, holder.gameObject);
+        }
+        var classes = Add<ExToggleGroup>(node, "ability_class");
+        foreach (var name in new[] { "chip_none", "chip_change", "reset_bonus", "regenerations", "reset_grower", "spawn_chip" })
+            Add<ExToggle>(classes, name);
+        Add<ExToggle>(node, "order");
+        Add<ExToggle>(node, "random");
+        Add<InputField>(node, "edit_iterations_duration");
+        for (var i = 0; i < 3; i++)
+        {
+            var item = Add<ExToggle>(node, "item" + i);
+            Add<Slider>(item, "slider");
+            Add<Text>(item, "Text");
+            Add<Image>(item, "icon");
+            item.gameObject.AddComponent<M3EditorBossAbilityItem>();
+        }
+        ItemProps(node);
+        Add<Dropdown>(node, "boss_prefab");
+        Btn(node, "btn_close", "_back_");
+        return node;
     }
 
     [Fact]
