@@ -148,16 +148,11 @@ public class SettingsAndEditorTests
         Application.isEditor = true;
         try
         {
-            // The editor scene: its context with the hidden camera, the editor screen and the
-            // level screen.
-            var root = new GameObject("m3editor");
-            root.SetActive(false);
-            var context = root.AddComponent<M3EditorContext>();
-            Set(context, "_hiddenCamera", Add<HiddenCamera>(context, "hidden_camera"));
-            context.StartScreen = "editor";
+            // The editor scene with the level screen.
+            var context = EditorScene();
             var editor = EditorScreen(context);
             var game = Match3Scene.Screen(context);
-            root.SetActive(true);
+            context.gameObject.SetActive(true);
             EngineLoop.Step();
             Assert.Same(editor, context.CurScreen);
             var level = editor.GetLevelId();
@@ -204,14 +199,10 @@ public class SettingsAndEditorTests
             three.Save(0, 0);
             new M3Level().Save(0, 1);
             new GameObject("task_storage").AddComponent<Match3TaskStorage>();
-            var root = new GameObject("m3editor");
-            root.SetActive(false);
-            var context = root.AddComponent<M3EditorContext>();
-            Set(context, "_hiddenCamera", Add<HiddenCamera>(context, "hidden_camera"));
-            context.StartScreen = "editor";
+            var context = EditorScene();
             var editor = EditorScreen(context);
             var boss = BossNode(editor);
-            root.SetActive(true);
+            context.gameObject.SetActive(true);
             EngineLoop.Step();
             var levels = editor.GetComponentsInChildren<M3EditorLevelItem>();
             var tabs = boss.transform.Find("tabs");
@@ -238,6 +229,20 @@ public class SettingsAndEditorTests
             Application.dataPath = dataPath;
             Match3Scene.Leave();
         }
+    }
+
+    /// <summary>
+    /// The editor scene, not yet active: its context with the hidden camera, starting at the editor
+    /// screen.
+    /// </summary>
+    private static M3EditorContext EditorScene()
+    {
+        var root = new GameObject("m3editor");
+        root.SetActive(false);
+        var context = root.AddComponent<M3EditorContext>();
+        Set(context, "_hiddenCamera", Add<HiddenCamera>(context, "hidden_camera"));
+        context.StartScreen = "editor";
+        return context;
     }
 
     /// <summary>
